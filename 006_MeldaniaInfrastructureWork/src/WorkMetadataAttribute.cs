@@ -1,0 +1,54 @@
+namespace Meldania.Infrastructure.Work;
+
+/// <summary>
+/// Adds metadata to classes of work implementing <see cref="IWork{TArgs,TRes}" />.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class)]
+public class WorkMetadataAttribute : Attribute
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="WorkMetadataAttribute"/> class.
+    /// </summary>
+    /// <param name="name">An optional human-friendly name for the work class.</param>
+    /// <param name="category">An optional category, if any, for the work class.</param>
+    /// <param name="description">An broad description of the work class and what it is supposed to accomplish.</param>
+    /// <param name="requiresApproval">Indicates that the work must be approved.</param>
+    /// <param name="requiresJustification">Indicates that justification is required.</param>
+    public WorkMetadataAttribute(string name, string category, string description, bool requiresApproval = false, bool requiresJustification = false)
+    {
+        // Name, category and description are stored as given; this class neither checks nor
+        // changes them.
+        Name = name;
+        Category = category;
+        Description = description;
+        // Both flags default to false, so work classes need approval or justification only when
+        // they opt in.
+        RequiresApproval = requiresApproval;
+        RequiresJustification = requiresJustification;
+    }
+
+    /// <summary>
+    /// Gets the optional human-friendly name for the work class.
+    /// </summary>
+    public string Name { get; }
+
+    /// <summary>
+    /// Gets the optional category, if any, for the work class.
+    /// </summary>
+    public string Category { get; }
+
+    /// <summary>
+    /// Gets the broad description of the work class and what it is supposed to accomplish.
+    /// </summary>
+    public string Description { get; }
+
+    /// <summary>
+    /// Gets a value indicating whether the work must be approved.
+    /// </summary>
+    public bool RequiresApproval { get; }
+
+    /// <summary>
+    /// Gets a value indicating whether justification is required.
+    /// </summary>
+    public bool RequiresJustification { get; }
+}

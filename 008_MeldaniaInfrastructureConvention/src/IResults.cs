@@ -1,0 +1,16 @@
+namespace Meldania.Infrastructure.Convention;
+
+/// <summary>
+/// A result that is expected to carry a value alongside its messages.
+/// </summary>
+public interface IValueResult<T> : IResult
+{
+    T Value { get; }
+}
+/// <summary>
+/// A result whose value may be absent, so MaybeValue can be null or default.
+/// </summary>
+public interface IMaybeResult<T> : IResult
+{
+    T MaybeValue { get; }
+}
