@@ -8,5 +8,5 @@ namespace Meldania.Infrastructure.Structures;
 /// </summary>
 public interface IRequestContextAccessor : ISingletonService
 {
-    RequestContext RequestContext { get; }
+    RequestContext? RequestContext { get; }
 }

@@ -14,3 +14,9 @@ public interface IMaybeResult<T> : IResult
 {
     T MaybeValue { get; }
 }
+/// <summary>
+/// A result that carries messages only, never a value.
+/// </summary>
+public interface IVoidResult : IResult
+{
+}

@@ -3,15 +3,18 @@ namespace Meldania.Infrastructure.Convention
     public static class MessageTypeExtensions
     {
         /// <summary>
-        /// Validation and Error return true. Every other value returns false, including values cast
-        /// from undefined integers.
+        /// Validation, Error, User, Failure and System return true. Every other value returns false,
+        /// including values cast from undefined integers.
         /// </summary>
         public static bool IsErrorType(this MessageType type)
         {
             switch (type)
             {
                 case MessageType.Validation:
-                case MessageType.Error: return true;
+                case MessageType.Error:
+                case MessageType.User:
+                case MessageType.Failure:
+                case MessageType.System: return true;
             }
 
             return false;

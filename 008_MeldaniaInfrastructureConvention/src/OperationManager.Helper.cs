@@ -195,7 +195,7 @@ namespace Meldania.Infrastructure.Convention
                     $"You are using one of the Task versions of the '{methodName}' operation.  " +
                     $"The task's result contains an implementation of {typeof(IResult)}.  " +
                     $"This would result in loss of your result.  " +
-                    $"An example of where this could occur is using {nameof(IMaybeResultOperations.WithValueDiscard)} and supplying a lamda who's return result type is not the same as the incoming argument's type (i.e. we don't support {nameof(OperationManager.Discard)} and {nameof(OperationManager.Transform)} combined).");
+                    $"An example of where this could occur is using {nameof(WithValueDiscardExtensions.WithValueDiscard)} and supplying a lamda who's return result type is not the same as the incoming argument's type (i.e. we don't support {nameof(OperationManager.Discard)} and {nameof(OperationManager.Transform)} combined).");
             }
         }
     }

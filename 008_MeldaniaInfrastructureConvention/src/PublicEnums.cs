@@ -1,13 +1,17 @@
 namespace Meldania.Infrastructure.Convention;
 
 /// <summary>
-/// Only Information is not an error; both ValidationError and Error count as errors.
+/// Information and Warning are not errors; Validation, Error, User, Failure and System count as errors.
 /// </summary>
 public enum MessageType
 {
     Information,
-    ValidationError,
-    Error
+    Validation,
+    Error,
+    User,
+    Failure,
+    System,
+    Warning
 }
 
 /// <summary>

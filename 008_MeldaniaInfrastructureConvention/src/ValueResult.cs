@@ -6,7 +6,7 @@ namespace Meldania.Infrastructure.Convention;
 /// Result that may carry a value; HasValue depends only on the value not being null, while errors
 /// are tracked separately.
 /// </summary>
-public class ValueResult<T> : ResultBase, IValueResult<T>
+public class ValueResult<T> : ResultBase, IValueResult<T>, IMaybeResult<T>
 {
     /// <summary>
     /// The messages are copied, but the value is taken only when the source has no error, so
