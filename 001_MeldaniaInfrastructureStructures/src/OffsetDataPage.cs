@@ -17,4 +17,9 @@ public class OffsetDataPage<T>(IReadOnlyList<T> items, int offset, int count, in
 /// <summary>
 /// Asks for <paramref name="count"/> items from <paramref name="offset"/> on.
 /// </summary>
-public record OffsetRequest(int Offset, int Count);
+public class OffsetRequest(int offset, int count)
+{
+    public int Offset { get; } = offset;
+
+    public int Count { get; } = count;
+}

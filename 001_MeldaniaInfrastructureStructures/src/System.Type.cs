@@ -20,10 +20,10 @@ public static partial class TypeExtensions
     [GeneratedRegex(", Culture=[^,]+")]
     private static partial Regex CulturePatternRegex();
     /// <summary>
-    /// Also removes "PublicKeyToken=null" for unsigned assemblies, since any non-comma text
-    /// matches.
+    /// Also removes "PublicKeyToken=null" for unsigned assemblies. Stops at a comma or at the
+    /// bracket closing a generic type argument.
     /// </summary>
-    [GeneratedRegex(", PublicKeyToken=[^,]+")]
+    [GeneratedRegex(", PublicKeyToken=[^,\\]]+")]
     private static partial Regex PublicKeyPatternRegex();
 
     /// <summary>

@@ -1,5 +1,4 @@
 using Meldania.Infrastructure.Convention;
-using static Meldania.Infrastructure.Work.Configuration.WorkConfigAttribute;
 
 namespace Meldania.Infrastructure.Work;
 
@@ -12,7 +11,7 @@ namespace Meldania.Infrastructure.Work;
 	description: "Allows for executing any method that returns void as if it were work.",
 	isPublic: false,
 	isIdempotent: false)]
-[WorkConfigStartValues]
+[WorkConfigStartValues(argsAreSerializable: false)]
 public sealed class AnonymousWork : Work<Func<CancellationToken, Task<IVoidResult>>>
 {
 	/// <summary>
@@ -34,7 +33,7 @@ public sealed class AnonymousWork : Work<Func<CancellationToken, Task<IVoidResul
 	description: "Allows for executing any method that returns a value as if it were work.",
 	isPublic: false,
 	isIdempotent: false)]
-[WorkConfigStartValues]
+[WorkConfigStartValues(argsAreSerializable: false)]
 public sealed class AnonymousWork<TRes> : Work<Func<CancellationToken, Task<IValueResult<TRes>>>, TRes>
 {
 	/// <summary>

@@ -32,7 +32,7 @@ public class Manager : IDisposable
 
 	public Guid WorkId => workTypeMetadata.WorkId;
 
-	public string WorkName => workTypeMetadata.WorkType.Name;
+	public string WorkName => workTypeMetadata.Name;
 
 	/// <summary>
 	/// Snapshot of the workers present when read; workers added later are not included in the
@@ -401,19 +401,19 @@ public class Manager : IDisposable
 			}
 		}
 
-		// Order matters: all done or none gives Completed; any recovering beats Warning; failures
-		// with other workers still live give Warning. Example: 5 total, 1 completed, 2 failed
-		// gives Warning because 2 < 4.
+		// Order matters: all done or none gives Inactive; any recovering beats NeedsAttention;
+		// failures with other workers still live give NeedsAttention. Example: 5 total, 1
+		// completed, 2 failed gives NeedsAttention because 2 < 4.
 		var status = totalWorkers == 0 || totalWorkers == completed
-			? WorkStatus.Completed
+			? WorkStatus.Inactive
 			: totalWorkers > completed && failed == 0 && recovering == 0 && paused == 0 && waitingForRetry == 0
-				? WorkStatus.Running
+				? WorkStatus.Healthy
 				: recovering > 0
 					? WorkStatus.Recovering
 					: paused > 0 || waitingForRetry > 0 || (failed > 0 && failed < totalWorkers - completed)
-						? WorkStatus.Warning
+						? WorkStatus.NeedsAttention
 						: failed > 0 && waitingForRetry == 0
-							? WorkStatus.Failed
+							? WorkStatus.Critical
 							: WorkStatus.Unknown;
 
 		return new WorkInfo(

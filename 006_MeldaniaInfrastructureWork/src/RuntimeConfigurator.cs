@@ -76,6 +76,6 @@ public class RuntimeConfigurator : IRuntimeConfigurator
             throw new InvalidOperationException("bug:  all calls to configure must be proceeded with a call to workconfigurator that must set last operation.");
         // Keeps the success or failure of the last operation but swaps its value for this adapter,
         // so callers keep chaining runtime calls.
-        return _wc.LastOperation.WithValueTransform(config => this);
+        return _wc.LastOperation.WithValueTransform<WorkConfigValues, IRuntimeConfigurator>(config => this);
     }
 }

@@ -37,7 +37,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
   public IDesignTimeConfigurator Recurs(int intervalMilliseconds)
   {
     var configurationChanges =
-      new WorkConfigRecurrenceOptions(isRecurring: true, recurrenceMilliseconds: intervalMilliseconds);
+      new WorkConfigRecurrenceOptions(IsRecurring: true, RecurrenceMilliseconds: intervalMilliseconds);
 
     var newValuesResult = ConfigValues.CreateFromOptions(configurationChanges);
 
@@ -47,7 +47,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
   public IDesignTimeConfigurator IsNotRecurring()
   {
     var configurationChanges =
-      new WorkConfigRecurrenceOptions(isRecurring: false);
+      new WorkConfigRecurrenceOptions(IsRecurring: false);
 
     var newValuesResult = ConfigValues.CreateFromOptions(configurationChanges);
 
@@ -57,7 +57,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
   public IDesignTimeConfigurator SingleInstancePerArg(bool value)
   {
     var newValuesResult =
-      ConfigValues.CreateFromOptions(new WorkConfigStartOptions(singleInstancePerArg: value));
+      ConfigValues.CreateFromOptions(new WorkConfigStartOptions(SingleInstancePerArg: value));
 
     return SetNewValues(newValuesResult);
   }
@@ -65,7 +65,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
   public IDesignTimeConfigurator SingleInstancePerType(bool value)
   {
     var newValuesResult =
-      ConfigValues.CreateFromOptions(new WorkConfigStartOptions(singleInstancePerType: value));
+      ConfigValues.CreateFromOptions(new WorkConfigStartOptions(SingleInstancePerType: value));
 
     return SetNewValues(newValuesResult);
   }
@@ -85,18 +85,18 @@ public class WorkConfigurator : IDesignTimeConfigurator
   {
     var configurationChanges =
       new WorkConfigOptions(FailureConfiguration:
-                              new WorkConfigFailureOptions(logFailuresAsWarnings: true),
+                              new WorkConfigFailureOptions(LogFailuresAsWarnings: true),
                             RecurrenceConfiguration:
-                              new WorkConfigRecurrenceOptions(isRecurring: true,
-                                                              recurrenceMilliseconds: intervalMilliseconds,
-                                                              restartOnFailures: restartOnFailures,
-                                                              restartOnUnhandledExceptions:
+                              new WorkConfigRecurrenceOptions(IsRecurring: true,
+                                                              RecurrenceMilliseconds: intervalMilliseconds,
+                                                              RestartOnFailures: restartOnFailures,
+                                                              RestartOnUnhandledExceptions:
                                                               restartOnUnhandledExceptions,
-                                                              circuitBreakerMaximumRestarts:
+                                                              CircuitBreakerMaximumRestarts:
                                                               maximumConsecutiveFailures,
-                                                              maximumSuccessIterations: maximumSuccessIterations,
-                                                              maximumFailureIterations: maximumFailureIterations,
-                                                              recoveryIntervalMilliseconds:
+                                                              MaximumSuccessIterations: maximumSuccessIterations,
+                                                              MaximumFailureIterations: maximumFailureIterations,
+                                                              RecoveryIntervalMilliseconds:
                                                               recoverIntervalMilliseconds));
 
     var newValuesResult = ConfigValues.CreateFromOptions(configurationChanges);
@@ -109,7 +109,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
   public IDesignTimeConfigurator LogFailuresAsWarnings(bool value)
   {
     var newValuesResult =
-      ConfigValues.CreateFromOptions(new WorkConfigFailureOptions(logFailuresAsWarnings: value));
+      ConfigValues.CreateFromOptions(new WorkConfigFailureOptions(LogFailuresAsWarnings: value));
 
     return SetNewValues(newValuesResult);
   }
@@ -121,7 +121,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
   public IDesignTimeConfigurator IgnoredErrorCodes(params string[] errorCodes)
   {
     var newValuesResult =
-      ConfigValues.CreateFromOptions(new WorkConfigFailureOptions(failureCodesToIgnore: errorCodes));
+      ConfigValues.CreateFromOptions(new WorkConfigFailureOptions(FailureCodesToIgnore: errorCodes));
 
     return SetNewValues(newValuesResult);
   }
@@ -186,7 +186,7 @@ public class WorkConfigurator : IDesignTimeConfigurator
 
     if (throwsOnErrors && newValuesResult.HasError)
     {
-      throw new InvalidOperationException($"One or more configuration errors occurred in work configurator {GetType().FullName}:  {newValuesResult.GenerateErrorMessageString()}");
+      throw new InvalidOperationException($"One or more configuration errors occurred in work configurator {GetType().FullName}:  {newValuesResult.GenerateErrorMessage()}");
     }
 
     if (newValuesResult.HasNoError)

@@ -106,7 +106,7 @@ internal class WorkIteration : IWorkObject
             // Indicate that we are or are not profiling.  This extra step is necessary because the actual execution of work may occur via a separate process.
             OperationContextAccessor.Initialize(
                 workId.WorkerId,
-                (workerContext.Configuration.RunningValues.LoggingConfiguration.ProfileMode || profilerService.IsProfileMode(workerContext.RequestContext.User)) ? OperationMode.Profile : OperationMode.Normal,
+                (workerContext.Configuration.RunningValues.LoggingConfiguration.ProfileMode || profilerService.IsProfileMode(workerContext.RequestContext.User)) ? OperationMode.Profiling : OperationMode.Normal,
                 OperationSource.Work,
                 workerContext.RequestContext);
 

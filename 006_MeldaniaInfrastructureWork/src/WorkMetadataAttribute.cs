@@ -14,7 +14,9 @@ public class WorkMetadataAttribute : Attribute
     /// <param name="description">An broad description of the work class and what it is supposed to accomplish.</param>
     /// <param name="requiresApproval">Indicates that the work must be approved.</param>
     /// <param name="requiresJustification">Indicates that justification is required.</param>
-    public WorkMetadataAttribute(string name, string category, string description, bool requiresApproval = false, bool requiresJustification = false)
+    /// <param name="isPublic">Indicates that the work is meant to be shown and queued by users.</param>
+    /// <param name="isIdempotent">Indicates that running the work again with the same argument is harmless.</param>
+    public WorkMetadataAttribute(string name, string category, string description, bool requiresApproval = false, bool requiresJustification = false, bool isPublic = true, bool isIdempotent = false)
     {
         // Name, category and description are stored as given; this class neither checks nor
         // changes them.
@@ -25,6 +27,8 @@ public class WorkMetadataAttribute : Attribute
         // they opt in.
         RequiresApproval = requiresApproval;
         RequiresJustification = requiresJustification;
+        IsPublic = isPublic;
+        IsIdempotent = isIdempotent;
     }
 
     /// <summary>
@@ -51,4 +55,14 @@ public class WorkMetadataAttribute : Attribute
     /// Gets a value indicating whether justification is required.
     /// </summary>
     public bool RequiresJustification { get; }
+
+    /// <summary>
+    /// Gets a value indicating whether the work is meant to be shown and queued by users.
+    /// </summary>
+    public bool IsPublic { get; }
+
+    /// <summary>
+    /// Gets a value indicating whether running the work again with the same argument is harmless.
+    /// </summary>
+    public bool IsIdempotent { get; }
 }

@@ -95,7 +95,7 @@ internal class WorkOrchestrator
                 .WithMaybeTransformToValue(maybeArgs => InternalQueueWork(metadata, userConfiguration, maybeArgs, dbTransaction, userCancellation))
             );
 
-    public Task<IValueResult<WorkActionResult>> QueueWork(Type workOrArgumentType, WorkConfigOptions userConfiguration, object? args, IDbTransaction? dbTransaction, CancellationToken? userCancellation)
+    public Task<IValueResult<WorkActionResult>> QueueWork(Type workOrArgumentType, WorkConfigOptions userConfiguration, object? args = null, IDbTransaction? dbTransaction = null, CancellationToken? userCancellation = null)
         => workTypeMetadataService
             .GetWorkTypeMetadata(workOrArgumentType)
             .WithValueTransform(metadata => InternalQueueWork(metadata, userConfiguration, args, dbTransaction, userCancellation));
@@ -107,7 +107,7 @@ internal class WorkOrchestrator
                 .GenerateArgsFromJson(argsAsJson)
                 .WithMaybeTransformToValue(maybeArgs => InternalQueueWork(metadata, userConfiguration, maybeArgs, dbTransaction, userCancellation)));
 
-    public Task<IValueResult<WorkActionResult>> QueueWork(Type workType, Type argumentType, WorkConfigOptions userConfiguration, object? args, IDbTransaction? dbTransaction, CancellationToken? userCancellation)
+    public Task<IValueResult<WorkActionResult>> QueueWork(Type workType, Type argumentType, WorkConfigOptions userConfiguration, object? args, IDbTransaction? dbTransaction = null, CancellationToken? userCancellation = null)
         => workTypeMetadataService
             .GetWorkTypeMetadata(workType, argumentType)
             .WithValueTransform(metadata => InternalQueueWork(metadata, userConfiguration, args, dbTransaction, userCancellation));
@@ -142,7 +142,7 @@ internal class WorkOrchestrator
 
         return await workTypeMetadataService
             .GetAllWorkTypeMetadata(everCreatedWorkInfo.Select(t => t.WorkId))
-            .WithValueTransform(metadata =>
+            .WithValueTransform<IReadOnlyList<WorkTypeMetadata>, IReadOnlyList<WorkInfo>>(metadata =>
             {
                 var metadataWorkInfo = metadata.Select(t => new WorkInfo(t));
 
@@ -369,7 +369,7 @@ internal class WorkOrchestrator
 
     /// <summary>
     /// Returns true when debug mode is off or the work is explicitly enabled, and false when it is
-    /// Disabled. Default depends on the chain of parent request contexts. Every other behavior
+    /// Disabled. None depends on the chain of parent request contexts. Every other behavior
     /// value returns true.
     /// </summary>
     private IValueResult<bool> DoDebugSettingsIndicateExecution(WorkerConfiguration configuration)
@@ -392,7 +392,7 @@ internal class WorkOrchestrator
             return result;
         }
 
-        if (configuration.RunningValues.StartConfiguration.DebugBehavior == WorkDebugBehavior.Default)
+        if (configuration.RunningValues.StartConfiguration.DebugBehavior == WorkDebugBehavior.None)
         {
             var parentContext = requestContextAccessor.RequestContext;
 
@@ -430,7 +430,7 @@ internal class WorkOrchestrator
                 }
             }
 
-            // With no request context, or when no ancestor allows it, Default in debug mode means
+            // With no request context, or when no ancestor allows it, None in debug mode means
             // the work does not run.
             return result;
         }

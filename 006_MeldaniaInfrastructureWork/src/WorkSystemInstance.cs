@@ -113,7 +113,7 @@ public class WorkSystemInstance{
 		try{
 			var messages = await Result.GetMessages(async () => await resultFactory());
 			if(messages.Any(t => t.Type.IsErrorType())){
-				logger.LogError("An error was returned during {action} of the work system instance:  {errorMessage}", action, new MessageCollection(messages).GenerateErrorMessageString());
+				logger.LogError("An error was returned during {action} of the work system instance:  {errorMessage}", action, new MessageCollection(messages).GenerateErrorMessage());
 				return false;
 			}
 

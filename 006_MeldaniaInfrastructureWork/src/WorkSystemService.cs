@@ -890,18 +890,15 @@ public sealed class WorkSystemService : IWorkSystemService, IWorkSystemInternalS
                 null);
         }
 
-        // The empty `with` makes a shallow copy, so the assignment below replaces
-        // StartConfiguration on the copy, not on the caller's object. Other nested members are
-        // still shared with the caller.
-        var newOptions = userConfiguration with {};
-
+        // The `with` makes a shallow copy that replaces StartConfiguration on the copy, not on the
+        // caller's object. Other nested members are still shared with the caller.
         // A missing start configuration is replaced by an all-null one, so that only the policy is
         // set.
-        newOptions.StartConfiguration = (userConfiguration.StartConfiguration ?? new WorkConfigStartOptions(null, null, null))
+        var newOptions = userConfiguration with { StartConfiguration = (userConfiguration.StartConfiguration ?? new WorkConfigStartOptions(null, null, null))
             with
         {
             ExecutionStartPolicy = ExecutionStartPolicy.AfterCompletionFailureOrCancel
-        };
+        } };
 
         return newOptions;
     }
@@ -944,7 +941,7 @@ public sealed class WorkSystemService : IWorkSystemService, IWorkSystemInternalS
             {
                 // The method name of the delegate is logged. For a lambda this is the
                 // compiler-generated name, not a readable one.
-                logger.LogWarning("Failed to execute event action '{action}' for event '{event}':  {message}", onEventAction.Method.Name, workEvent, result.GenerateErrorMessageString());
+                logger.LogWarning("Failed to execute event action '{action}' for event '{event}':  {message}", onEventAction.Method.Name, workEvent, result.GenerateErrorMessage());
             }
         }
         catch (Exception err)

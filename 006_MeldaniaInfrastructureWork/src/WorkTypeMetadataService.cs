@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Reflection;
 using Meldania.Infrastructure.Convention;
 using Microsoft.Extensions.DependencyInjection;
@@ -31,6 +32,8 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 	private Dictionary<Guid, WorkTypeMetadata> metadataToIdIndex;
 
 	private Dictionary<string, WorkTypeMetadata> metadataToNameIndex;
+
+	private readonly ConcurrentDictionary<Type, List<WorkTypeMetadata>> closedGenericMetadataByArgumentType = new();
 
 	/// <summary>
 	/// Constructor.
@@ -86,7 +89,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 		// work-type index.
 		if (!metadataToArgumentTypeIndex.TryGetValue(key, out var value) && !metadataToWorkAndMaybeArgumentTypeIndex.TryGetValue(key, out value))
 		{
-			value = new List<WorkTypeMetadata>();
+			value = closedGenericMetadataByArgumentType.GetOrAdd(workOrArgumentType, CreateMetadataForClosedGenericWork);
 		}
 		if (value.Count == 0)
 		{
@@ -359,7 +362,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 		// Distinct is needed because the same implementation can be registered under several
 		// service types; without it ToDictionary would throw on the duplicate full name.
 		return (from t in serviceDescriptors.Where((ServiceDescriptor t) => !t.IsKeyedService && t.ImplementationType != null && t.ImplementationType.IsAssignableTo(typeof(Work)) && !t.ImplementationType.IsAbstract)
-			select t.ImplementationType).Distinct().ToDictionary((Type t) => t.FullName, (Type t) => new List<WorkTypeMetadata> { new WorkTypeMetadata(t, null, isFromArgument: false, t.GetMethod("Execute") ?? ThrowOnMissingExecuteMethod(t), GetOverriddenMethod(t, "Initialize"), hostEnvironment.EnvironmentName) });
+			select t.ImplementationType).Distinct().ToDictionary((Type t) => t.FullName, (Type t) => new List<WorkTypeMetadata> { new WorkTypeMetadata(t, null, requiresArgument: false, t.GetMethod("Execute") ?? ThrowOnMissingExecuteMethod(t), GetOverriddenMethod(t, "Initialize"), hostEnvironment.EnvironmentName) });
 	}
 
 	private Dictionary<string, List<WorkTypeMetadata>> CreateMetadataMapFromArgument()
@@ -367,7 +370,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 		// Argument-based work types are those derived from WorkBase but not from Work. Keyed and
 		// abstract registrations are skipped, and unlike the work-type map, duplicate
 		// registrations are not removed here.
-		return serviceDescriptors.Where((ServiceDescriptor t) => !t.IsKeyedService && t.ImplementationType != null && t.ImplementationType.IsAssignableTo(typeof(WorkBase)) && !t.ImplementationType.IsAssignableTo(typeof(Work)) && !t.ImplementationType.IsAbstract)
+		return serviceDescriptors.Where((ServiceDescriptor t) => !t.IsKeyedService && t.ImplementationType != null && t.ImplementationType.IsAssignableTo(typeof(WorkBase)) && !t.ImplementationType.IsAssignableTo(typeof(Work)) && !t.ImplementationType.IsAbstract && !t.ImplementationType.IsGenericTypeDefinition)
 			.Select((ServiceDescriptor t) =>
 			{
 				// The base chain is walked upward until a generic base whose type parameter
@@ -391,7 +394,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 			})
 			.Where(t => t != null)
 			.GroupBy(t => t.argType)
-			.ToDictionary(t => t.Key.FullName ?? t.Key.Name, t => t.Select(r => new WorkTypeMetadata(r.ImplementationType, t.Key, isFromArgument: true, GetExecuteMethod(r.ImplementationType), GetOverriddenMethod(r.ImplementationType, "Initialize"), hostEnvironment.EnvironmentName)).ToList());
+			.ToDictionary(t => t.Key.FullName ?? t.Key.Name, t => t.Select(r => new WorkTypeMetadata(r.ImplementationType, t.Key, requiresArgument: true, GetExecuteMethod(r.ImplementationType), GetOverriddenMethod(r.ImplementationType, "Initialize"), hostEnvironment.EnvironmentName)).ToList());
 	}
 
 	private Dictionary<Guid, WorkTypeMetadata> CreateMetadataByIdIndex()
@@ -415,6 +418,35 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 			return metadataToIdIndex.Values.ToDictionary((WorkTypeMetadata t) => t.Name);
 		}
 		throw new InvalidOperationException("Multiple work types have the same name which is not allowed:  '" + string.Join(", ", list.Select((WorkTypeMetadata t) => "'" + t.Name + "'").Distinct()) + "'.");
+	}
+
+	/// <summary>
+	/// Open generic work (such as AnonymousWork&lt;TRes&gt;) is registered open and described per
+	/// closed argument type on first use; its argument is the first type argument of its direct
+	/// Work&lt;,&gt; base. These closed forms are found by argument type only.
+	/// </summary>
+	private List<WorkTypeMetadata> CreateMetadataForClosedGenericWork(Type argumentType)
+	{
+		return serviceDescriptors.Where((ServiceDescriptor t) => !t.IsKeyedService && t.ImplementationType is { IsGenericTypeDefinition: true } && t.ImplementationType.IsAssignableTo(typeof(WorkBase)))
+			.Select(t => CloseForArgument(t.ImplementationType, argumentType))
+			.OfType<Type>()
+			.Select(t => new WorkTypeMetadata(t, argumentType, requiresArgument: true, GetExecuteMethod(t), GetOverriddenMethod(t, "Initialize"), hostEnvironment.EnvironmentName))
+			.ToList();
+
+		static Type? CloseForArgument(Type openWorkType, Type argumentType)
+		{
+			var bindings = new Dictionary<Type, Type>();
+			if (!Bind(openWorkType.BaseType.GetGenericArguments()[0], argumentType))
+				return null;
+			var typeArguments = openWorkType.GetGenericArguments().Select(t => bindings.GetValueOrDefault(t)).ToArray();
+			return typeArguments.All(t => t != null) ? openWorkType.MakeGenericType(typeArguments) : null;
+
+			bool Bind(Type pattern, Type actual) => pattern.IsGenericParameter
+				? bindings.TryAdd(pattern, actual) || bindings[pattern] == actual
+				: pattern.IsGenericType
+					? actual.IsGenericType && pattern.GetGenericTypeDefinition() == actual.GetGenericTypeDefinition() && pattern.GetGenericArguments().Zip(actual.GetGenericArguments()).All(t => Bind(t.First, t.Second))
+					: pattern == actual;
+		}
 	}
 
 	private static MethodInfo GetExecuteMethod(Type implementationType)

@@ -465,7 +465,7 @@ namespace Meldania.Infrastructure.Work
 
                         // ExecuteAgain after success runs the next iteration at once, skipping the
                         // push renewal and the recurrence delay.
-                        if (iterationResult is {StopReason: StopReason.Success, IterationContinuation: IterationContinuation.ExecuteAgain})
+                        if (iterationResult is {StopReason: StopReason.Completed, IterationContinuation: IterationContinuation.ExecuteAgain})
                         {
                             logger.LogDebug("{name} work signaled {signal}", workTypeMetadata.Name,
                                 $"{nameof(IterationContinuation)}.{nameof(IterationContinuation.ExecuteAgain)}");

@@ -3,16 +3,10 @@ namespace Meldania.Infrastructure.Convention
     public class MessageCollection
     {
         private readonly List<Message> internalMessages;
-        /// <summary>
-        /// Built only on the first AddMessage(Message) call, from the sequence passed to the
-        /// constructor. Only that overload consults this set.
-        /// </summary>
-        private readonly Lazy<HashSet<Message>> uniqueMessages;
 
         public MessageCollection(IEnumerable<Message> messages)
         {
             this.internalMessages = [.. messages];
-            this.uniqueMessages = new Lazy<HashSet<Message>>(() => messages.ToHashSet());
         }
 
         public MessageCollection() : this(Array.Empty<Message>())
@@ -33,9 +27,27 @@ namespace Meldania.Infrastructure.Convention
 
         public IEnumerable<string> ErrorCodes => this.internalMessages.Where(t => t.Type.IsErrorType()).Select(t => t.UniqueCode);
 
+        /// <summary>
+        /// Returns an empty string when there are no error messages.
+        /// </summary>
+        public string GenerateErrorMessage()
+        {
+            var errorMessages = ErrorMessages.ToArray();
+            if (errorMessages.Length == 0)
+            {
+                return string.Empty;
+            }
+
+            // One error gives a single-line summary with a two-space gap after the colon; two or more
+            // give a count header, e.g. "An operation resulted in 2 errors:", and then one formatted
+            // message per line.
+            return (errorMessages.Length == 1 ? "An error has occurred:  " : $"An operation resulted in {errorMessages.Length} errors:{Environment.NewLine}")
+                   + string.Join(Environment.NewLine, errorMessages.Select(message => message.FormattedMessage));
+        }
+
         public void AddMessage(Message message)
         {
-            if (this.uniqueMessages.Value.Add(message))
+            if (!this.internalMessages.Contains(message))
             {
                 this.internalMessages.Add(message);
             }
@@ -43,12 +55,12 @@ namespace Meldania.Infrastructure.Convention
 
         public void AddMessage(string uniqueCode)
         {
-            this.internalMessages.Add(Convention.Messages.GetMessage(uniqueCode));
+            this.AddMessage(Convention.Messages.GetMessage(uniqueCode));
         }
 
         public void AddMessage(string uniqueCode, params object[] args)
         {
-            this.internalMessages.Add(Convention.Messages.GetMessage(uniqueCode, args));
+            this.AddMessage(Convention.Messages.GetMessage(uniqueCode, args));
         }
 
         public void AddMessages(IEnumerable<Message> messages)

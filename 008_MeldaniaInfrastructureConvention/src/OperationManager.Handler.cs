@@ -485,7 +485,7 @@ namespace Meldania.Infrastructure.Convention
             ValidateOperationCount(count);
             // The lambda's value result is re-wrapped as a maybe result; it is not counted again
             // because its own creation already was and the finally consumed it.
-            return InternalCreateMaybeResult(value.Value, value, false);
+            return InternalCreateMaybeResult(value.HasValue ? value.Value : default!, value, false);
         }
 
         /// <inheritdoc />
@@ -525,7 +525,7 @@ namespace Meldania.Infrastructure.Convention
                 operationCount--;
             }
             ValidateOperationCount(currentCount);
-            return InternalCreateMaybeResult(value.Value, value, false);
+            return InternalCreateMaybeResult(value.HasValue ? value.Value : default!, value, false);
         }
 
         /// <inheritdoc />
@@ -612,11 +612,10 @@ namespace Meldania.Infrastructure.Convention
                 return InternalCreateVoidResult(result, false);
             }
             var currentCount = operationCount;
-            // The continuation runs only when the task completed normally and throws if its
-            // runtime type is a Task of a result, which a Func<T, Task> lambda can hide; a faulted
-            // or cancelled task is rethrown by the await instead.
+            // The continuation rethrows the exception of a faulted or cancelled task, then throws if
+            // its runtime type is a Task of a result, which a Func<T, Task> lambda can hide.
             await discard(result.Value)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return InternalCreateVoidResult(result, false);
         }
@@ -632,7 +631,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await discard(result.MaybeValue)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return InternalCreateVoidResult(result, false);
         }
@@ -921,7 +920,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await discard()
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return InternalCreateVoidResult(result, false);
         }
@@ -937,7 +936,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await discard()
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return InternalCreateVoidResult(result, false);
         }
@@ -1178,7 +1177,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await execute()
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result;
         }
@@ -1262,7 +1261,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await execute(result.Value)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result;
         }
@@ -1278,7 +1277,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await execute(result.MaybeValue)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result;
         }
@@ -1437,7 +1436,7 @@ namespace Meldania.Infrastructure.Convention
         {
             var currentCount = operationCount;
             await inspect(result, state)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result;
         }
@@ -1504,7 +1503,7 @@ namespace Meldania.Infrastructure.Convention
             ThrowIfIResult<T>();
             var currentCount = operationCount;
             await inspect(result, state)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result;
         }
@@ -1517,7 +1516,7 @@ namespace Meldania.Infrastructure.Convention
             ThrowIfIResult<T>();
             var currentCount = operationCount;
             await inspect(result, state)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result;
         }
@@ -2078,7 +2077,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await unwrap()
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
         }
 
@@ -2177,7 +2176,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await unwrap(result.Value)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result.Value;
         }
@@ -2194,7 +2193,7 @@ namespace Meldania.Infrastructure.Convention
             }
             var currentCount = operationCount;
             await unwrap(result.MaybeValue)
-                .ContinueWith(task => ThrowIfTaskReturnsIResult(task), TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(task => { task.GetAwaiter().GetResult(); ThrowIfTaskReturnsIResult(task); });
             ValidateOperationCount(currentCount);
             return result.MaybeValue;
         }

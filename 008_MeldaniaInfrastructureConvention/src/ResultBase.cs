@@ -47,18 +47,5 @@ public abstract class ResultBase : IResult
     /// <summary>
     /// Returns an empty string when there are no error messages.
     /// </summary>
-    public virtual string GenerateErrorMessage()
-    {
-        var errorMessages = messages.ErrorMessages.ToArray();
-        if (errorMessages.Length == 0)
-        {
-            return string.Empty;
-        }
-
-        // One error gives a single-line summary with a two-space gap after the colon; two or more
-        // give a count header, e.g. "An operation resulted in 2 errors:", and then one formatted
-        // message per line.
-        return (errorMessages.Length == 1 ? "An error has occurred:  " : $"An operation resulted in {errorMessages.Length} errors:{Environment.NewLine}")
-               + string.Join(Environment.NewLine, errorMessages.Select(message => message.FormattedMessage));
-    }
+    public virtual string GenerateErrorMessage() => messages.GenerateErrorMessage();
 }

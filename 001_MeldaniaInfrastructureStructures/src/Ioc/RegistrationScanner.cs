@@ -13,7 +13,8 @@ public interface IRegistrationScanner
     IRegistrationScanner AddDiscoveredServices<TBase>();
 
     /// <summary>
-    /// Registers every concrete class that derives from a closed form of the open generic type as itself.
+    /// Registers every concrete class that derives from a closed form of the open generic type as itself
+    /// (a class that is itself generic is registered open).
     /// </summary>
     IRegistrationScanner AddDiscoveredServices(Type openGenericType);
 
@@ -86,7 +87,7 @@ public class RegistrationScanner : IRegistrationScanner, ILifetimeServices
 
     private RegistrationScanner AddDiscovered(Func<Type, bool> match)
     {
-        foreach (var type in types.Where(t => t is { IsClass: true, IsAbstract: false, IsGenericTypeDefinition: false }).Where(match))
+        foreach (var type in types.Where(t => t is { IsClass: true, IsAbstract: false }).Where(match))
         {
             if (!Services.Any(d => d.ServiceType == type && !d.IsKeyedService))
                 Services.AddTransient(type);

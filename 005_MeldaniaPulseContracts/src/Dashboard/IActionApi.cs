@@ -1,4 +1,5 @@
 using Refit;
+using Meldania.Infrastructure.Structures;
 
 namespace Meldania.Pulse.Contracts.Dashboard;
 

@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using System.ComponentModel.DataAnnotations;
-using Meldania.Marketing.Blazor.Services.BusinessDashboardStickyConfig;
+using static Meldania.Marketing.Blazor.Services.BusinessDashboardStickyConfig;
 using Meldania.Infrastructure.Blazor.PulseTheme;
 
 namespace Meldania.Marketing.Blazor.Pages.MeldaniaWS;

@@ -13,6 +13,7 @@ using Meldania.Infrastructure.Structures;
 using System.Text.Json;
 using Microsoft.JSInterop;
 using System.Text;
+using PulseTheme = Meldania.Infrastructure.Blazor.PulseTheme;
 
 public partial class QueueNewWorkButton : ComponentBase, IDisposable
 {

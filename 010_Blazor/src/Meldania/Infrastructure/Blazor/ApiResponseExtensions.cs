@@ -48,14 +48,15 @@ namespace Meldania.Infrastructure.Blazor
         /// the name it runs synchronously.
         /// </summary>
         public static ProblemDetails? TryGetProblemDetailsAsync(
-            this ApiException ex)
+            this ApiExceptionBase ex)
         {
-            if (ex?.Content == null) return null;
+            // Only an ApiException (a reply was received) carries a body; a request failure has none.
+            if (ex is not ApiException { Content: not null } apiException) return null;
 
             try
             {
                 // Deserialize the RFC 7807 response body manually
-                var problemDetails = JsonSerializer.Deserialize<ProblemDetails>(ex.Content);
+                var problemDetails = JsonSerializer.Deserialize<ProblemDetails>(apiException.Content);
 
                 return problemDetails;
             }
@@ -71,7 +72,7 @@ namespace Meldania.Infrastructure.Blazor
         /// null dictionary, or no "validationerror" key.
         /// </summary>
         public static string[] TryGetValidationErrors(
-            this ApiException ex)
+            this ApiExceptionBase ex)
         {
             var problem = ex.TryGetProblemDetailsAsync();
 

@@ -1,0 +1,8 @@
+namespace Meldania.Pulse.Contracts.Models;
+
+/// <summary>
+/// A customer record as read from the VisionClaims sync source.
+/// </summary>
+public class SyncSourcesVisionClaimsCustomer
+{
+}

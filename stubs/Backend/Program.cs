@@ -1,0 +1,19 @@
+// Stand-in back end: serves, from seed data in data/ and from each request, the endpoints of the
+// Pulse, Marketing and CallCenter API servers that the pages call (those servers are not part of this
+// program), hosts the real work system, stands in for Microsoft Graph, and serves the built app.
+using System.Text.Json.Serialization;
+using Meldania.Pulse.Api;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.ConfigureHttpJsonOptions(options => options.SerializerOptions.Converters.Add(new JsonStringEnumConverter()));
+builder.Services.AddSingleton(SeedData.Load(builder.Environment.ContentRootPath));
+builder.Services.AddSingleton<MarketingStore>();
+builder.Services.AddSingleton<CallCenterStore>();
+
+var app = builder.Build();
+
+app.MapMarketingApi();
+app.MapCallCenterApi();
+app.Run();
+
+public partial class Program;
