@@ -927,13 +927,15 @@ public sealed class WorkSystemService : IWorkSystemService, IWorkSystemInternalS
     /// <summary>
     /// Wraps a subscriber's handler. Error results and exceptions are both logged as warnings and
     /// swallowed, so the task returned to the event stream never faults. The event itself is always
-    /// returned.
+    /// returned. Some events are raised on the flow that queues the work, so each handler runs as
+    /// its own operation; its results never mix with those of that flow.
     /// </summary>
     private async Task<WorkEventOccurrence> ExecuteEventAction(
         WorkEventOccurrence workEvent,
         Func<WorkEventOccurrence, CancellationToken, Task<IVoidResult>> onEventAction,
         CancellationToken cancellationToken)
     {
+        OperationContextAccessor.Initialize(Guid.NewGuid(), OperationMode.Normal, OperationSource.Work, workEvent.WorkerDetails.RequestContext);
         try
         {
             var result = await onEventAction(workEvent, cancellationToken);
@@ -948,6 +950,10 @@ public sealed class WorkSystemService : IWorkSystemService, IWorkSystemInternalS
         {
             // Only the exception message is logged; the stack trace is dropped.
             logger.LogWarning("Swallowed an exception from an event subscription event handler (client code):  {message}", err.Message);
+        }
+        finally
+        {
+            OperationContextAccessor.Complete();
         }
 
         return workEvent;

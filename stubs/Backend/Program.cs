@@ -9,11 +9,13 @@ builder.Services.ConfigureHttpJsonOptions(options => options.SerializerOptions.C
 builder.Services.AddSingleton(SeedData.Load(builder.Environment.ContentRootPath));
 builder.Services.AddSingleton<MarketingStore>();
 builder.Services.AddSingleton<CallCenterStore>();
+new Meldania.Infrastructure.Ioc.RegistrationScanner(builder.Services, typeof(Program).Assembly).Scan();
 
 var app = builder.Build();
 
 app.MapMarketingApi();
 app.MapCallCenterApi();
+app.MapWorkApi();
 app.Run();
 
 public partial class Program;

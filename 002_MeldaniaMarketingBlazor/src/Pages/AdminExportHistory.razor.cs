@@ -390,7 +390,7 @@ namespace Meldania.Marketing.Blazor.Pages
             // Both bounds are converted to UTC before being sent. The default range runs from
             // local midnight 15 days ago to local midnight tomorrow, so entries from today are
             // included. Pages hold 20 entries, so page 3 covers entries 41 to 60.
-            loadedItems = await MarketoDataApi.GetExportHistory(startDate.ToUniversalTime(), endDate.ToUniversalTime(), pageNumber, 20);
+            loadedItems = await MarketoDataApi.GetExportHistory(startDate.ToUniversalTime(), endDate.ToUniversalTime(), pageNumber, 20, CancellationToken.None);
 
             loadedEntries.AddRange(loadedItems.Entries);
 

@@ -116,7 +116,7 @@ namespace Meldania.Marketing.Blazor.Pages
                 stickyConfig.SlaSeconds,
                 filters);
 
-            var dashboardResponse = await OfferMetricApi.GetHomeDashboard(config);
+            var dashboardResponse = await OfferMetricApi.GetHomeDashboard(config, CancellationToken.None);
             // homeDashboard only changes when this call returns content. The previous result stays
             // in place until then.
             homeDashboard = dashboardResponse.GetContentOrThrow();

@@ -66,7 +66,7 @@ public class Offer : BasePulsePage
         // This render is forced before the first await so the header and content spinners show
         // while the offer request is in flight.
         StateHasChanged();
-        var offerDetailApiResponse = await OfferApi.GetOfferById(OfferId);
+        var offerDetailApiResponse = await OfferApi.GetOfferById(OfferId, CancellationToken.None);
         offerDetailResponse = offerDetailApiResponse.GetContentOrThrow();
 
         if (refresh)
@@ -112,7 +112,7 @@ public class Offer : BasePulsePage
     private async Task LoadLeadData(string emailAddress)
     {
         isBusyLeads = true;
-        var apiLeadsListResponse = await MarketoDataApi.GetLeadsByEmailAddress(emailAddress);
+        var apiLeadsListResponse = await MarketoDataApi.GetLeadsByEmailAddress(emailAddress, CancellationToken.None);
         // Each load replaces the whole list rather than merging, so a refresh never keeps rows
         // from an earlier offer.
         leads = apiLeadsListResponse.Items;
@@ -123,7 +123,7 @@ public class Offer : BasePulsePage
     private async Task LoadCustomObjectPets(IReadOnlyList<int> personIds, string petName)
     {
         isBusyCustomObjectPets = true;
-        var apiPetsListResponse = await MarketoDataApi.GetPetsByPersonIdsAndPetName(personIds, petName);
+        var apiPetsListResponse = await MarketoDataApi.GetPetsByPersonIdsAndPetName(personIds, petName, CancellationToken.None);
         pets = apiPetsListResponse.Items;
         isBusyCustomObjectPets = false;
         StateHasChanged();
@@ -132,7 +132,7 @@ public class Offer : BasePulsePage
     private async Task LoadActivities(IReadOnlyList<int> leadIds, DateTimeOffset after)
     {
         isBusyActivities = true;
-        var apiActivityListResponse = await MarketoDataApi.GetActivitiesByLeadIdsAfter(leadIds, after);
+        var apiActivityListResponse = await MarketoDataApi.GetActivitiesByLeadIdsAfter(leadIds, after, CancellationToken.None);
         activities = apiActivityListResponse.Items;
         isBusyActivities = false;
         StateHasChanged();
@@ -154,17 +154,17 @@ public class Offer : BasePulsePage
             case "7":
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Email Delivered");
             case "8":
-                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Email Bounced", BootstrapBadgeType.Red);
+                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Email Bounced", BootstrapBadgeType.Danger);
             case "9":
-                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Unsubscribe Email", BootstrapBadgeType.Red);
+                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Unsubscribe Email", BootstrapBadgeType.Danger);
             case "10":
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Open Email");
             case "11":
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Click Link in Email");
             case "46":
-                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Interesting Moment", BootstrapBadgeType.Indigo);
+                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Interesting Moment", BootstrapBadgeType.Info);
             case "110":
-                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Call Webhook", BootstrapBadgeType.Indigo);
+                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Call Webhook", BootstrapBadgeType.Info);
             // Unmapped type ids are shown as the raw id in a light badge rather than being
             // dropped.
             default:
@@ -178,10 +178,10 @@ public class Offer : BasePulsePage
     private static MarkupString RenderEmailStatusBadge(Lead entry)
     {
         if (entry.EmailInvalid)
-            return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Invalid", BootstrapBadgeType.Orange);
+            return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Invalid", BootstrapBadgeType.Warning);
 
         if (entry.Unsubscribed)
-            return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Unsubscribed", BootstrapBadgeType.Red);
+            return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Unsubscribed", BootstrapBadgeType.Danger);
         
         return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Valid");
     }
@@ -189,9 +189,9 @@ public class Offer : BasePulsePage
     private static string OffersByEmailHref(string? emailAddress)
     {
         // The address is escaped so characters such as '+' or '&' survive in the query string. A
-        // null address yields "offers?emailAddress=" with an empty value. The link is relative, so
-        // it resolves against the page's base href.
-        return "offers?emailAddress=" + Uri.EscapeDataString(emailAddress ?? string.Empty);
+        // null address yields "marketing/offers?emailAddress=" with an empty value. The link is
+        // relative, so it resolves against the page's base href.
+        return "marketing/offers?emailAddress=" + Uri.EscapeDataString(emailAddress ?? string.Empty);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -400,9 +400,9 @@ public class Offer : BasePulsePage
         });
         RenderDetailRow(builder, "Region Code", value => value.AddContent(0, offer.Iso3166Dash2RegionCode));
         RenderDetailRow(builder, "SMS Sent Time", value =>
-            RenderSentTime(value, offer.SmsSentTime, offer.SmsSecondsToSend, "SMS Not sent", BootstrapBadgeType.Red));
+            RenderSentTime(value, offer.SmsSentTime, offer.SmsSecondsToSend, "SMS Not sent", BootstrapBadgeType.Danger));
         RenderDetailRow(builder, "Email Sent Time", value =>
-            RenderSentTime(value, offer.EmailSentTime, offer.EmailSecondsToSend, "Email Not sent", BootstrapBadgeType.Orange));
+            RenderSentTime(value, offer.EmailSentTime, offer.EmailSecondsToSend, "Email Not sent", BootstrapBadgeType.Warning));
 
         builder.CloseElement();
         builder.CloseElement();

@@ -22,7 +22,7 @@ public record StickyFilterConfig
         if (RegionCodes.Count == 0) return IsoAlpha3CountryCodes;
         var inferredCountries = RegionCodes.Select(regionCode =>
             {
-                var (countryCode, _) = ParseIso3166Dash2RegionCode(regionCode);
+                var (countryCode, _) = regionCode.ParseIso3166Dash2RegionCode();
                 return countryCode;
             })
             .Distinct()
@@ -41,7 +41,7 @@ public record StickyFilterConfig
 
         if (IsoAlpha3CountryCodes.Contains("USA") && RegionCodes.All(regionCode =>
             {
-                var (countryCode, _) = ParseIso3166Dash2RegionCode(regionCode);
+                var (countryCode, _) = regionCode.ParseIso3166Dash2RegionCode();
                 return countryCode != "USA";
             }))
         {
@@ -53,7 +53,7 @@ public record StickyFilterConfig
 
         if (IsoAlpha3CountryCodes.Contains("CAN") && RegionCodes.All(regionCode =>
             {
-                var (countryCode, _) = ParseIso3166Dash2RegionCode(regionCode);
+                var (countryCode, _) = regionCode.ParseIso3166Dash2RegionCode();
                 return countryCode != "CAN";
             }))
         {
@@ -64,7 +64,7 @@ public record StickyFilterConfig
 
         if (IsoAlpha3CountryCodes.Contains("AUS") && RegionCodes.All(regionCode =>
             {
-                var (countryCode, _) = ParseIso3166Dash2RegionCode(regionCode);
+                var (countryCode, _) = regionCode.ParseIso3166Dash2RegionCode();
                 return countryCode != "AUS";
             }))
         {
@@ -81,12 +81,18 @@ public record StickyFilterConfig
         combinedRegionCodes.AddRange(MarketGeographies.SelectMany(marketGeography => filterOptions.MarketGeographies.First(mg => mg.MarketGeographyName == marketGeography).Iso3166Dash2RegionCodes));
         return combinedRegionCodes;
     }
+}
 
+/// <summary>
+/// Region-code parsing shared by the sticky config and the filter modal.
+/// </summary>
+public static class RegionCodeExtensions
+{
     /// <summary>
     /// Splits codes like "US-CA" into country and subdivision, widening two-letter country codes to
     /// three letters.
     /// </summary>
-    private static (string UrlValue, string DisplayValue) ParseIso3166Dash2RegionCode(string regionCode)
+    public static (string UrlValue, string DisplayValue) ParseIso3166Dash2RegionCode(this string regionCode)
     {
         var strArray = regionCode.Split('-');
         // Only US, CA and AU are accepted as two-letter prefixes; anything else throws.

@@ -8,6 +8,7 @@ using Meldania.Infrastructure.Blazor.MultiSelectControl;
 using Meldania.Infrastructure.Blazor.PulseTheme;
 using Meldania.Infrastructure.Blazor.Services;
 using Meldania.Infrastructure.Structures;
+using Meldania.Marketing.Blazor.Services;
 using Meldania.Marketing.Contracts.Offers;
 
 namespace Meldania.Marketing.Blazor.Shared;
@@ -215,11 +216,11 @@ public class FilterModal : ComponentBase
 
         var offerMetricFilterMarkets = Data.FilterOptions.Markets;
         var multiSelectMarketData = new MultiSelectData(
-            options: new RecordsCollection<Option>(offerMetricFilterMarkets
+            Options: new RecordsCollection<Option>(offerMetricFilterMarkets
                 .Select(m => new Option(m.MarketName, m.MarketName))
                 .OrderBy(x => x.Text)
                 .ToList()),
-            optionGroups: new RecordsCollection<OptGroup>([]));
+            OptionGroups: new RecordsCollection<OptGroup>([]));
         if (this.multiSelectMarketData == null || this.multiSelectMarketData != multiSelectMarketData)
         {
             debugService.Log<FilterModal>($"Market data changed: {JsonSerializer.Serialize(multiSelectMarketData, new JsonSerializerOptions { WriteIndented = true })}",
@@ -229,11 +230,11 @@ public class FilterModal : ComponentBase
 
         var offerMetricFilterMarketGeographies = Data.FilterOptions.MarketGeographies;
         var multiSelectMarketGeographyData = new MultiSelectData(
-            options: new RecordsCollection<Option>(offerMetricFilterMarketGeographies
+            Options: new RecordsCollection<Option>(offerMetricFilterMarketGeographies
                 .Select(mg => new Option(mg.MarketGeographyName, mg.MarketGeographyName))
                 .OrderBy(x => x.Text)
                 .ToList()),
-            optionGroups: new RecordsCollection<OptGroup>([]));
+            OptionGroups: new RecordsCollection<OptGroup>([]));
         if (this.multiSelectMarketGeographyData == null || this.multiSelectMarketGeographyData != multiSelectMarketGeographyData)
         {
             debugService.Log<FilterModal>($"Market geography data changed: {JsonSerializer.Serialize(multiSelectMarketGeographyData, new JsonSerializerOptions { WriteIndented = true })}",
@@ -245,11 +246,11 @@ public class FilterModal : ComponentBase
         // The option Id is the integer key as a string and the Text is the display value, so
         // sorting goes by display name, not by key.
         var multiSelectIssueSourceData = new MultiSelectData(
-            options: new RecordsCollection<Option>(offerMetricFilterIssueSources
+            Options: new RecordsCollection<Option>(offerMetricFilterIssueSources
                 .Select(i => new Option(i.Key.ToString(), i.Value))
                 .OrderBy(x => x.Text)
                 .ToList()),
-            optionGroups: new RecordsCollection<OptGroup>([]));
+            OptionGroups: new RecordsCollection<OptGroup>([]));
         if (this.multiSelectIssueSourceData == null || this.multiSelectIssueSourceData != multiSelectIssueSourceData)
         {
             debugService.Log<FilterModal>($"Issue source data changed: {JsonSerializer.Serialize(multiSelectIssueSourceData, new JsonSerializerOptions { WriteIndented = true })}",
@@ -259,11 +260,11 @@ public class FilterModal : ComponentBase
 
         var offerMetricFilterCompanies = Data.FilterOptions.Companies;
         var multiSelectCompanyData = new MultiSelectData(
-            options: new RecordsCollection<Option>(offerMetricFilterCompanies
+            Options: new RecordsCollection<Option>(offerMetricFilterCompanies
                 .Select(c => new Option(c.Key, c.Value))
                 .OrderBy(x => x.Text)
                 .ToList()),
-            optionGroups: new RecordsCollection<OptGroup>([]));
+            OptionGroups: new RecordsCollection<OptGroup>([]));
         if (this.multiSelectCompanyData == null || this.multiSelectCompanyData != multiSelectCompanyData)
         {
             debugService.Log<FilterModal>($"Company data changed: {JsonSerializer.Serialize(multiSelectCompanyData, new JsonSerializerOptions { WriteIndented = true })}",
@@ -363,8 +364,8 @@ public class FilterModal : ComponentBase
                 .OrderByDescending(x => x.Label));
         }
         return new MultiSelectData(
-            options: new RecordsCollection<Option>([]),
-            optionGroups: new RecordsCollection<OptGroup>(filteredOptgroups));
+            Options: new RecordsCollection<Option>([]),
+            OptionGroups: new RecordsCollection<OptGroup>(filteredOptgroups));
     }
 
     private void HandleSelectedStatesChanged(List<string> updatedSelectedStates)
@@ -427,10 +428,10 @@ public class FilterModal : ComponentBase
     /// </summary>
     private static MultiSelectData GetCountryMultiSelectData(OfferMetricFilterOptions filterOptions)
     {
-        return new(options: new RecordsCollection<Option>(filterOptions.Countries
+        return new(Options: new RecordsCollection<Option>(filterOptions.Countries
             .Select(c => new Option(c.IsoAlpha3CountryCode, c.IsoAlpha3CountryCode))
             .OrderByDescending(x => x.Text).ToList()),
-            optionGroups: new RecordsCollection<OptGroup>([]));
+            OptionGroups: new RecordsCollection<OptGroup>([]));
     }
 
     /// <summary>
@@ -442,8 +443,8 @@ public class FilterModal : ComponentBase
         OfferMetricFilterOptions offerMetricFilterOptions)
     {
         var multiSelectStateDataForRegionByCountryCode = offerMetricFilterOptions.Countries.ToDictionary(c => c.IsoAlpha3CountryCode, c => new OptGroup(
-            label: c.IsoAlpha3CountryCode,
-            options: new RecordsCollection<Option>(((OfferMetricFilterRegion)c).Iso3166Dash2RegionCodes.Select(regionCode =>
+            Label: c.IsoAlpha3CountryCode,
+            Options: new RecordsCollection<Option>(((OfferMetricFilterRegion)c).Iso3166Dash2RegionCodes.Select(regionCode =>
                 new Option(regionCode, GetRegionName(regionCode, offerMetricFilterOptions))).OrderBy(x => x.Text)
                 .ToList())));
         return multiSelectStateDataForRegionByCountryCode;

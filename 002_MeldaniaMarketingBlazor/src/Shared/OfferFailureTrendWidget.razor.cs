@@ -208,14 +208,14 @@ public class OfferFailureTrendWidget : ComponentBase
             case "System Problem":
                 // EndDate is the next day, which selects the single clicked day, for example 03-05
                 // to 03-06.
-                NavigationManager.NavigateTo($"marketing/offers?StartDate={point.Date.ToDateTime().ToQueryString()}&EndDate={point.Date.ToDateTime().AddDays(1).ToQueryString()}&ProblemType={OfferIssueNotReason.SystemProblem}");
+                NavigationManager.NavigateTo($"marketing/offers?StartDate={point.Date.ToDateTime().ToQueryString()}&EndDate={point.Date.ToDateTime().AddDays(1).ToQueryString()}&ProblemType={(int)ProblemTypes.SystemIssue}");
                 break;
             case "Contact Problem":
-                NavigationManager.NavigateTo($"marketing/offers?StartDate={point.Date.ToDateTime().ToQueryString()}&EndDate={point.Date.ToDateTime().AddDays(1).ToQueryString()}&ProblemType={OfferIssueNotReason.ContactProblem}");
+                NavigationManager.NavigateTo($"marketing/offers?StartDate={point.Date.ToDateTime().ToQueryString()}&EndDate={point.Date.ToDateTime().AddDays(1).ToQueryString()}&ProblemType={(int)ProblemTypes.ContactIssue}");
                 break;
             default:
                 // The Issued bar filters by AggregationItem rather than ProblemType.
-                NavigationManager.NavigateTo($"marketing/offers?StartDate={point.Date.ToDateTime().ToQueryString()}&EndDate={point.Date.ToDateTime().AddDays(1).ToQueryString()}&AggregationItem={OfferIssueNotReason.Issued}");
+                NavigationManager.NavigateTo($"marketing/offers?StartDate={point.Date.ToDateTime().ToQueryString()}&EndDate={point.Date.ToDateTime().AddDays(1).ToQueryString()}&AggregationItem={(int)AggregationItem.Unknown}");
                 break;
         }
     }

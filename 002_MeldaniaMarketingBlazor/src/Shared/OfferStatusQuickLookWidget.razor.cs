@@ -200,33 +200,33 @@ namespace Meldania.Marketing.Blazor.Shared
 
         private string OffersEmailSentHref()
         {
-            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)OfferChartEntryStatus.EmailSent}";
+            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)AggregationItem.EmailSent}";
         }
 
         private string OffersSmsSentHref()
         {
-            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)OfferChartEntryStatus.SmsSent}";
+            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)AggregationItem.SmsSent}";
         }
 
         private string OffersEmailSentWithinSlaHref()
         {
             // Same as the plain email-sent link, plus FilterBySlaSeconds=true.
-            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)OfferChartEntryStatus.EmailSent}&FilterBySlaSeconds=true";
+            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)AggregationItem.EmailSent}&FilterBySlaSeconds=true";
         }
 
         private string OffersSmsSentWithinSlaHref()
         {
-            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)OfferChartEntryStatus.SmsSent}&FilterBySlaSeconds=true";
+            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)AggregationItem.SmsSent}&FilterBySlaSeconds=true";
         }
 
         private string OffersEmailNotSendDueToUnsubscribeHref()
         {
-            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)OfferChartEntryStatus.EmailNotSentDueToUnsubscribe}";
+            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)AggregationItem.NotSentDueToUnsubscribe}";
         }
 
         private string OffersEmailBouncedHref()
         {
-            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)OfferChartEntryStatus.EmailBounced}";
+            return $"marketing/offers?StartDate={Utilities.ToQueryString(Data.DateFrom.ToDateTime())}&EndDate={Utilities.ToQueryString(Data.DateTo.ToDateTime().AddDays(1))}&AggregationItem={(int)AggregationItem.SentAndEmailBounced}";
         }
     }
 }

@@ -8,13 +8,10 @@ public static class WithValueUsingLockExtensions
     /// Runs the transform while the acquired lock is held and releases it afterwards; a failed
     /// acquisition passes its messages on without running the transform.
     /// </summary>
-    public static async Task<IValueResult<T>> WithValueUsingLockTransform<T>(this Task<IValueResult<IDisposable>> lockResult, Func<Task<IValueResult<T>>> transform)
-    {
-        var acquired = await lockResult;
-        if (acquired.HasError)
-            return Result.FailValue<T>(acquired);
-
-        using (acquired.Value)
-            return await transform();
-    }
+    public static Task<IValueResult<T>> WithValueUsingLockTransform<T>(this Task<IValueResult<IDisposable>> lockResult, Func<Task<IValueResult<T>>> transform)
+        => lockResult.WithValueTransform<IDisposable, T>(async acquiredLock =>
+        {
+            using (acquiredLock)
+                return await transform();
+        });
 }

@@ -361,14 +361,14 @@ public class EmailClaimSubmission : BasePulsePage
             if (submission.CustomerId.HasValue)
             {
                 builder.OpenComponent<Icon>(55);
-                builder.AddComponentParameter(56, "Concept", IconConcept.Customer);
+                builder.AddComponentParameter(56, "Concept", IconConcept.Policyholder);
                 builder.AddComponentParameter(57, "Class", "font-18 me-1");
                 builder.CloseComponent();
             }
             if (submission.PetPolicyId.HasValue)
             {
                 builder.OpenComponent<Icon>(58);
-                builder.AddComponentParameter(59, "Concept", IconConcept.PetPolicy);
+                builder.AddComponentParameter(59, "Concept", IconConcept.Pet);
                 builder.AddComponentParameter(60, "Class", "font-18 me-1");
                 builder.CloseComponent();
             }
@@ -390,7 +390,7 @@ public class EmailClaimSubmission : BasePulsePage
             builder.AddAttribute(69, "href", UriForEmailClaimSubmissionPage(submission.Id));
             builder.AddAttribute(70, "class", "action-icon");
             builder.OpenComponent<Icon>(71);
-            builder.AddComponentParameter(72, "Concept", IconConcept.View);
+            builder.AddComponentParameter(72, "Concept", IconConcept.ViewDetails);
             builder.CloseComponent();
             builder.CloseElement();
             builder.CloseElement();

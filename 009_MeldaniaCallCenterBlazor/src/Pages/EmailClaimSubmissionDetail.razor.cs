@@ -54,10 +54,10 @@ public class EmailClaimSubmissionDetail : BasePulsePage
     /// only replaced by an element of the same type returned from LoadData or raised by
     /// HandleDataElementChanged.
     /// </summary>
-    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForCustomerInfo = new(ClaimSubmissionDataElementType.CustomerInfo, null, DateTimeOffset.Now, null);
-    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForPolicyAndPetInfo = new(ClaimSubmissionDataElementType.PolicyAndPetInfo, null, DateTimeOffset.Now, null);
-    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForHospitalInfo = new(ClaimSubmissionDataElementType.HospitalInfo, null, DateTimeOffset.Now, null);
-    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForInvoiceInfo = new(ClaimSubmissionDataElementType.InvoiceInfo, null, DateTimeOffset.Now, null);
+    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForCustomerInfo = new(ClaimSubmissionDataElementType.Customer, null, DateTimeOffset.Now, null);
+    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForPolicyAndPetInfo = new(ClaimSubmissionDataElementType.PetAndPolicy, null, DateTimeOffset.Now, null);
+    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForHospitalInfo = new(ClaimSubmissionDataElementType.Hospital, null, DateTimeOffset.Now, null);
+    private MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement dataElementForInvoiceInfo = new(ClaimSubmissionDataElementType.Invoice, null, DateTimeOffset.Now, null);
 
     /// <summary>
     /// Valid is nullable, so each element is compared to true. An unreviewed (null) element counts
@@ -68,9 +68,9 @@ public class EmailClaimSubmissionDetail : BasePulsePage
     
     /// <summary>
     /// Review actions and editing of data elements are only available while the submission is
-    /// UnderReview. In every other status, and before anything has loaded, the page is read-only.
+    /// PendingReview. In every other status, and before anything has loaded, the page is read-only.
     /// </summary>
-    private bool ReviewEnabled => mailMessageClaimSubmissionDetail?.Status == Meldania.CallCenter.Contracts.EmailProcessing.ClaimSubmissionStatus.UnderReview;
+    private bool ReviewEnabled => mailMessageClaimSubmissionDetail?.Status == Meldania.CallCenter.Contracts.EmailProcessing.ClaimSubmissionStatus.PendingReview;
     
     protected override async Task OnParametersSetAsync()
     {
@@ -103,11 +103,11 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // response; isBusy is then never reset.
         mailMessageClaimSubmissionDetail = (await EmailProcessingApi.GetMailMessageClaimSubmissionDetail(
                 new GetMailMessageClaimSubmissionDetailRequest(
-                    EmailClaimSubmissionId: EmailClaimSubmissionId,
-                    StartDate: StartDate,
-                    EndDate: EndDate,
-                    ClaimSubmissionStatus: statusFilter
-                )))
+                    id: EmailClaimSubmissionId,
+                    dateFrom: StartDate == default ? null : StartDate,
+                    dateTo: EndDate == default ? null : EndDate,
+                    claimSubmissionStatus: statusFilter
+                ), CancellationToken.None))
             .GetContentOrThrow();
 
         // The returned elements overwrite the matching fields by type. Any type not returned keeps
@@ -116,16 +116,16 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         {
             switch (dataElement.Type)
             {
-                case ClaimSubmissionDataElementType.CustomerInfo:
+                case ClaimSubmissionDataElementType.Customer:
                     dataElementForCustomerInfo = dataElement;
                     break;
-                case ClaimSubmissionDataElementType.PolicyAndPetInfo:
+                case ClaimSubmissionDataElementType.PetAndPolicy:
                     dataElementForPolicyAndPetInfo = dataElement;
                     break;
-                case ClaimSubmissionDataElementType.HospitalInfo:
+                case ClaimSubmissionDataElementType.Hospital:
                     dataElementForHospitalInfo = dataElement;
                     break;
-                case ClaimSubmissionDataElementType.InvoiceInfo:
+                case ClaimSubmissionDataElementType.Invoice:
                     dataElementForInvoiceInfo = dataElement;
                     break;
                 default:
@@ -149,11 +149,12 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // Pre-approval still reports review state. If any element is unreviewed or invalid, the
         // submission is flagged for verification.
         var response = await EmailProcessingApi.ApplyClaimSubmissionReview(new ApplyClaimSubmissionReviewRequest(
-            EmailClaimSubmissionId: EmailClaimSubmissionId,
-            PreApprovalRequest: true,
+            MailMessageClaimSubmissionId: EmailClaimSubmissionId,
+            ReviewerNotes: null,
+            IsPreApproval: true,
             NotClaim: false,
-            RequestForSubmissionVerification: !AllDataElementsValid
-        ));
+            ReviewFailed: !AllDataElementsValid
+        ), CancellationToken.None);
 
         response.ThrowOnFailure();
         await LoadData(false);
@@ -169,16 +170,16 @@ public class EmailClaimSubmissionDetail : BasePulsePage
     {
         switch (dataElement.Type)
         {
-            case ClaimSubmissionDataElementType.CustomerInfo:
+            case ClaimSubmissionDataElementType.Customer:
                 dataElementForCustomerInfo = dataElement;
                 break;
-            case ClaimSubmissionDataElementType.PolicyAndPetInfo:
+            case ClaimSubmissionDataElementType.PetAndPolicy:
                 dataElementForPolicyAndPetInfo = dataElement;
                 break;
-            case ClaimSubmissionDataElementType.HospitalInfo:
+            case ClaimSubmissionDataElementType.Hospital:
                 dataElementForHospitalInfo = dataElement;
                 break;
-            case ClaimSubmissionDataElementType.InvoiceInfo:
+            case ClaimSubmissionDataElementType.Invoice:
                 dataElementForInvoiceInfo = dataElement;
                 break;
             default:
@@ -189,9 +190,9 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // changed. Elements still left unreviewed (Valid null) are omitted.
         var request = GetDataElementsRequest();
         var response = await EmailProcessingApi.ApplyClaimSubmissionDataElements(new ApplyClaimSubmissionDataElementsRequest(
-            EmailClaimSubmissionId: EmailClaimSubmissionId,
-            DataElements: request
-        ));
+            mailMessageClaimSubmissionId: EmailClaimSubmissionId,
+            dataElements: request
+        ), CancellationToken.None);
         
         response.ThrowOnFailure();
     }
@@ -206,29 +207,29 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         if (dataElementForCustomerInfo.Valid.HasValue)
         {
             request.Add(new ApplyClaimSubmissionDataElementsRequest.ApplyClaimSubmissionDataElementsRequestDataElement(
-                Valid: dataElementForCustomerInfo.Valid.Value,
-                Type: dataElementForCustomerInfo.Type
+                valid: dataElementForCustomerInfo.Valid.Value,
+                type: dataElementForCustomerInfo.Type
             ));
         }
         if (dataElementForPolicyAndPetInfo.Valid.HasValue)
         {
             request.Add(new ApplyClaimSubmissionDataElementsRequest.ApplyClaimSubmissionDataElementsRequestDataElement(
-                Valid: dataElementForPolicyAndPetInfo.Valid.Value,
-                Type: dataElementForPolicyAndPetInfo.Type
+                valid: dataElementForPolicyAndPetInfo.Valid.Value,
+                type: dataElementForPolicyAndPetInfo.Type
             ));
         }
         if (dataElementForHospitalInfo.Valid.HasValue)
         {
             request.Add(new ApplyClaimSubmissionDataElementsRequest.ApplyClaimSubmissionDataElementsRequestDataElement(
-                Valid: dataElementForHospitalInfo.Valid.Value,
-                Type: dataElementForHospitalInfo.Type
+                valid: dataElementForHospitalInfo.Valid.Value,
+                type: dataElementForHospitalInfo.Type
             ));
         }
         if (dataElementForInvoiceInfo.Valid.HasValue)
         {
             request.Add(new ApplyClaimSubmissionDataElementsRequest.ApplyClaimSubmissionDataElementsRequestDataElement(
-                Valid: dataElementForInvoiceInfo.Valid.Value,
-                Type: dataElementForInvoiceInfo.Type
+                valid: dataElementForInvoiceInfo.Valid.Value,
+                type: dataElementForInvoiceInfo.Type
             ));
         }
 
@@ -284,11 +285,12 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // RenderReviewButtons describe the outcome: "Ready for Submission" when all four are
         // valid, otherwise "Review Failed".
         var response = await EmailProcessingApi.ApplyClaimSubmissionReview(new ApplyClaimSubmissionReviewRequest(
-            EmailClaimSubmissionId: EmailClaimSubmissionId,
-            PreApprovalRequest: false,
+            MailMessageClaimSubmissionId: EmailClaimSubmissionId,
+            ReviewerNotes: null,
+            IsPreApproval: false,
             NotClaim: false,
-            RequestForSubmissionVerification: !AllDataElementsValid
-        ));
+            ReviewFailed: !AllDataElementsValid
+        ), CancellationToken.None);
 
         response.ThrowOnFailure();
         await LoadData(false);
@@ -299,11 +301,12 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // Not a claim always sends RequestForSubmissionVerification false, whatever the data
         // elements hold.
         var response = await EmailProcessingApi.ApplyClaimSubmissionReview(new ApplyClaimSubmissionReviewRequest(
-            EmailClaimSubmissionId: EmailClaimSubmissionId,
-            PreApprovalRequest: false,
+            MailMessageClaimSubmissionId: EmailClaimSubmissionId,
+            ReviewerNotes: null,
+            IsPreApproval: false,
             NotClaim: true,
-            RequestForSubmissionVerification: false
-        ));
+            ReviewFailed: false
+        ), CancellationToken.None);
 
         response.ThrowOnFailure();
         await LoadData(false);
@@ -419,8 +422,8 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // Navigation is disabled while loading. Without that, buttons would still point at the
         // previous submission's neighbours.
         var navigationMetaData = isBusy ? null : mailMessageClaimSubmissionDetail?.NavigationMetaData;
-        RenderNavigationButton(builder, 14, "Previous", IconConcept.Previous, navigationMetaData?.PreviousId);
-        RenderNavigationButton(builder, 15, "Next", IconConcept.Next, navigationMetaData?.NextId);
+        RenderNavigationButton(builder, 14, "Previous", IconConcept.PreviousPage, navigationMetaData?.PreviousId);
+        RenderNavigationButton(builder, 15, "Next", IconConcept.NextPage, navigationMetaData?.NextId);
         builder.CloseElement();
 
         builder.AddContent(16, " ");
@@ -654,7 +657,7 @@ public class EmailClaimSubmissionDetail : BasePulsePage
         // it to the server straight away.
         builder.AddComponentParameter(3, "DataElementChanged", EventCallback.Factory.Create<MailMessageClaimSubmissionDetail.MailMessageClaimSubmissionDetailDataElement>(this, HandleDataElementChanged));
         builder.AddComponentParameter(4, "DataElement", dataElement);
-        // Elements become read-only as soon as the status leaves UnderReview, including right
+        // Elements become read-only as soon as the status leaves PendingReview, including right
         // after a review action reloads the page.
         builder.AddComponentParameter(5, "IsReadOnly", !ReviewEnabled);
         builder.AddAttribute(6, "ChildContent", childContent);

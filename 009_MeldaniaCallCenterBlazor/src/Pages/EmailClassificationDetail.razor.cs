@@ -88,9 +88,9 @@ public partial class EmailClassificationDetail : BasePulsePage
         isBusy = true;
         StateHasChanged();
         
-        var flatLabels = await CallCenterSessionStorage.GetLabels();
+        var flatLabels = await CallCenterSessionStorage.GetLabels(CancellationToken.None);
 
-        mailMessage = (await EmailProcessingApi.GetMailMessage(MailMessageId)).GetContentOrThrow();
+        mailMessage = (await EmailProcessingApi.GetMailMessage(MailMessageId, CancellationToken.None)).GetContentOrThrow();
         
         labels = ConvertFlatLabelsToHierarchies(flatLabels, mailMessage.Labels);
         
@@ -159,7 +159,7 @@ public partial class EmailClassificationDetail : BasePulsePage
         // fails, so the switch can disagree with the server until the next load.
         label.Toggle();
 
-        await EmailProcessingApi.ToggleMailMessageLabel(new ToggleMailMessageLabelRequest(MailMessageId, label.Id));
+        await EmailProcessingApi.ToggleMailMessageLabel(new ToggleMailMessageLabelRequest(MailMessageId, label.Id), CancellationToken.None);
     }
 
     /// <summary>

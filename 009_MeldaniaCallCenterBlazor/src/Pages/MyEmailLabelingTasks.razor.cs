@@ -57,7 +57,7 @@ public partial class MyEmailLabelingTasks : BasePulsePage
         labels = await CallCenterSessionStorage.GetLabels(CancellationToken.None);
         // StartIndex comes from the query string, so each page is a separate URL; the false
         // argument is passed positionally and is not named here.
-        var result = await EmailProcessingApi.GetMailMessageSummaries(new GetMailMessageSummariesRequest(selectedStartDate, selectedEndDate, null, StartIndex, PageSize, false, profile.Email), CancellationToken.None);
+        var result = await EmailProcessingApi.GetMailMessageSummaries(new GetMailMessageSummariesRequest(selectedStartDate, selectedEndDate, null, StartIndex, PageSize, false, profile.Email, null), CancellationToken.None);
         dataPage = result.GetContentOrThrow();
         // Delay holds the busy state a second longer when requested.
         if (addDelay)

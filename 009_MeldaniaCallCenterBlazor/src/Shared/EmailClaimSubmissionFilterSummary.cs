@@ -35,8 +35,8 @@ public class EmailClaimSubmissionFilterSummary : ComponentBase
         }));
         builder.CloseComponent();
 
-        // Conditionally show Status if it's not 'Any'
-        if (FilterValues.SelectedStatus != ClaimSubmissionStatus.Any)
+        // Conditionally show Status if it's not 'All'
+        if (FilterValues.SelectedStatus != ClaimSubmissionStatus.All)
         {
             builder.AddMarkupContent(10, "<span> | Status: </span>\r\n    ");
             builder.OpenComponent<ClaimSubmissionStatusBadge>(11);

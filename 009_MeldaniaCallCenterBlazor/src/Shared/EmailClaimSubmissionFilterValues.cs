@@ -15,7 +15,7 @@ public record EmailClaimSubmissionFilterValues
     public void Reset()
     {
         SelectedMailbox = null;
-        SelectedStatus = ClaimSubmissionStatus.Any;
+        SelectedStatus = ClaimSubmissionStatus.All;
         SelectedDateFrom = DateTime.Today.AddDays(-6);
         SelectedDateTo = DateTime.Today.AddDays(1);
     }

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Meldania.CallCenter.Contracts.EmailProcessing;
 using Meldania.Infrastructure.Blazor;
+using Meldania.Infrastructure.Blazor.PulseTheme;
 using Meldania.Infrastructure.Blazor.Services;
 using Meldania.Infrastructure.Structures;
 using Microsoft.AspNetCore.Components.Web;

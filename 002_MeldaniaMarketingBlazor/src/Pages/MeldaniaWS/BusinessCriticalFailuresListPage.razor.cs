@@ -93,7 +93,7 @@ public partial class BusinessCriticalFailuresListPage : BasePulsePage
             IsMember,
             IsMemberPet,
             WasMemberAtTimeOfError
-        ));
+        ), CancellationToken.None);
         // A failed response throws here, so isBusy is not reset and the page stays in its loading
         // state.
         errorsByDay = errorsByDayList.GetContentOrThrow();
@@ -149,7 +149,7 @@ public partial class BusinessCriticalFailuresListPage : BasePulsePage
         {
             { "NumberOfDays", NumberOfDays.ToString()! },
             { "StartIndex", StartIndex.ToString() },
-            { "EffectiveDate", EffectiveDate.ToString()! }
+            { "EffectiveDate", EffectiveDate.Value.ToQueryString() }
         };
         // Empty or whitespace-only text filters are left out of the query string, so they come
         // back as null on the next parameter set.

@@ -115,7 +115,7 @@ public class PersonFailureInstances : BasePulsePage
             StartIndex,
             stickyConfig.ItemsPerPage);
 
-        errorsByDay = (await BusinessDashboardApi.ErrorsByDayList(request)).GetContentOrThrow();
+        errorsByDay = (await BusinessDashboardApi.ErrorsByDayList(request, CancellationToken.None)).GetContentOrThrow();
 
         // Break the Start Index down into pages and use it to indicate the page number 
         var currentPage = (StartIndex / stickyConfig.ItemsPerPage) + 1;
@@ -163,8 +163,7 @@ public class PersonFailureInstances : BasePulsePage
             {
                 { nameof(NumberOfDays), NumberOfDays.ToString()! },
                 { nameof(StartIndex), StartIndex.ToString() },
-                // Hard to tell if blazor can't figure out how to write a DateTime on it's own or not 
-                { nameof(EffectiveDate), EffectiveDate.ToString()! },
+                { nameof(EffectiveDate), EffectiveDate.Value.ToQueryString() },
             };
 
         // Only bother including optional parameters with value
@@ -178,8 +177,7 @@ public class PersonFailureInstances : BasePulsePage
         // MembershipStatus cleared in the modal therefore disappears from the URL instead of
         // lingering from the previous query.
         var url = Navigation
-            .GetUriWithoutQueryParameters()
-            .GetUriWithQueryParameters(queryParameters);
+            .GetUriWithQueryParameters(Navigation.GetUriWithoutQueryParameters(), queryParameters);
 
         // Passing false for forceLoad keeps this an in-app navigation, so the WebAssembly app is
         // not reloaded from the server.
@@ -373,7 +371,7 @@ public class PersonFailureInstances : BasePulsePage
                 builder.AddAttribute(135, "href", "marketing/business-critical-failures/" + failureId.ToString());
                 builder.AddAttribute(136, "title", "Business Critical Failure " + failureId.ToString() + " details");
                 builder.OpenComponent<Icon>(137);
-                builder.AddComponentParameter(138, "Concept", IconConcept.Details);
+                builder.AddComponentParameter(138, "Concept", IconConcept.ViewDetails);
                 builder.CloseComponent();
                 builder.CloseElement();
             }
@@ -396,7 +394,7 @@ public class PersonFailureInstances : BasePulsePage
         // controls distinct for diffing.
         builder.OpenComponent<PagingControls<ErrorsByDayListResponseItem>>(sequence);
         builder.AddComponentParameter(sequence + 1, "DataPage", errorsByDay);
-        builder.AddComponentParameter(sequence + 2, "ItemsPerPage", stickyConfig.ItemsPerPage);
+        builder.AddComponentParameter(sequence + 2, "PageSize", stickyConfig.ItemsPerPage);
         builder.AddComponentParameter(sequence + 3, "StartIndex", StartIndex);
         builder.CloseComponent();
     }

@@ -22,22 +22,20 @@ namespace Meldania.Marketing.Blazor.Shared.Badges
         {
             var badge = EntryEmailDeliveryStatus switch
             {
-                EmailDeliveryStatus.None => "badge bg-danger",
+                EmailDeliveryStatus.NotSent => "badge bg-danger",
 
                 // successful
-                EmailDeliveryStatus.EmailOpened => "badge bg-success",
-                EmailDeliveryStatus.EmailClicked => "badge bg-success",
+                EmailDeliveryStatus.Opened => "badge bg-success",
+                EmailDeliveryStatus.Clicked => "badge bg-success",
 
                 // In between
-                EmailDeliveryStatus.EmailSendFail => "badge bg-warning",
-                EmailDeliveryStatus.EmailSent => "badge bg-warning",
-
-                EmailDeliveryStatus.SmsSent => "badge bg-success",
+                EmailDeliveryStatus.Bounced => "badge bg-warning",
+                EmailDeliveryStatus.Delivered => "badge bg-warning",
 
                 _ => "badge bg-secondary"
             };
 
-            var title = EntryEmailDeliveryStatus == EmailDeliveryStatus.None ? "Not sent" : EntryEmailDeliveryStatus.ToString();
+            var title = EntryEmailDeliveryStatus == EmailDeliveryStatus.NotSent ? "Not sent" : EntryEmailDeliveryStatus.ToString();
 
             return new MarkupString($"<span class=\"{badge}\">{title}</span>");
         }

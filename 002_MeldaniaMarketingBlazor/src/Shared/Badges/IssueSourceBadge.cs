@@ -21,9 +21,9 @@ namespace Meldania.Marketing.Blazor.Shared.Badges
 
             var title = IssueSource switch
             {
-                OfferIssueSource.Internal => "Auto EDO",
-                OfferIssueSource.Import => "Ezy Vet",
-                OfferIssueSource.WebApp => "Vet Portal",
+                OfferIssueSource.AutoEDO => "Auto EDO",
+                OfferIssueSource.EzyVet => "Ezy Vet",
+                OfferIssueSource.VetPortal => "Vet Portal",
                 _ => IssueSource.ToString()
             };
 

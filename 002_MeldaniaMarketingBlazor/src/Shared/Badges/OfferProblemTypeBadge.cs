@@ -17,29 +17,29 @@ namespace Meldania.Marketing.Blazor.Shared.Badges
         }
 
         /// <summary>
-        /// Classifies delivery problems. Bounced or Blocked is a contact issue, None is a system
+        /// Classifies delivery problems. Bounced or Unsubscribed is a contact issue, NotSent is a system
         /// issue, and anything else renders nothing.
         /// </summary>
         private MarkupString GenerateBadge()
         {
-            // Bounced and Blocked are blamed on the recipient's address, not on the system.
-            bool contactIssue = EmailDeliveryStatus == EmailDeliveryStatus.Bounced || EmailDeliveryStatus == EmailDeliveryStatus.Blocked;
+            // Bounced and Unsubscribed are blamed on the recipient's address, not on the system.
+            bool contactIssue = EmailDeliveryStatus == EmailDeliveryStatus.Bounced || EmailDeliveryStatus == EmailDeliveryStatus.Unsubscribed;
             if (contactIssue)
             {
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup(
                     "Contact Issue",
                     BootstrapBadgeType.Warning,
                     BootstrapBadgeStyle.Pill,
-                    BootstrapBadgeAppearance.Normal);
+                    BootstrapBadgeAppearance.Default);
             }
 
-            if (EmailDeliveryStatus == EmailDeliveryStatus.None)
+            if (EmailDeliveryStatus == EmailDeliveryStatus.NotSent)
             {
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup(
                     "System Issue",
                     BootstrapBadgeType.Danger,
                     BootstrapBadgeStyle.Pill,
-                    BootstrapBadgeAppearance.Normal);
+                    BootstrapBadgeAppearance.Default);
             }
 
             // The default MarkupString has null content, so nothing is rendered for statuses that

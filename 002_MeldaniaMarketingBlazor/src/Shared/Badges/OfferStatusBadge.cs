@@ -22,22 +22,22 @@ namespace Meldania.Marketing.Blazor.Shared.Badges
         {
             var badge = Status switch
             {
-                MarketoIntegrationStatus.InCsv => "badge bg-info",
+                MarketoIntegrationStatus.None => "badge bg-info",
 
-                MarketoIntegrationStatus.InMarketoLeadNotfound => "badge bg-danger",
-                MarketoIntegrationStatus.InMarketoPetNotfound => "badge bg-danger",
-                MarketoIntegrationStatus.InMarketoActivitiesNotFound => "badge bg-danger",
-                MarketoIntegrationStatus.InMarketoAndActivitiesFound => "badge bg-success",
+                MarketoIntegrationStatus.LeadNotFoundInMarketo => "badge bg-danger",
+                MarketoIntegrationStatus.PetNotFoundInMarketo => "badge bg-danger",
+                MarketoIntegrationStatus.ActivitiesNotFoundInMarketo => "badge bg-danger",
+                MarketoIntegrationStatus.InMarketo => "badge bg-success",
 
                 _ => "badge bg-secondary"
             };
 
             var title = Status switch
             {
-                MarketoIntegrationStatus.InMarketoLeadNotfound => "Lead not in Marketo",
-                MarketoIntegrationStatus.InMarketoPetNotfound => "Pet not in Marketo",
-                MarketoIntegrationStatus.InMarketoActivitiesNotFound => "Activities not in Marketo",
-                MarketoIntegrationStatus.InMarketoAndActivitiesFound => "In Marketo",
+                MarketoIntegrationStatus.LeadNotFoundInMarketo => "Lead not in Marketo",
+                MarketoIntegrationStatus.PetNotFoundInMarketo => "Pet not in Marketo",
+                MarketoIntegrationStatus.ActivitiesNotFoundInMarketo => "Activities not in Marketo",
+                MarketoIntegrationStatus.InMarketo => "In Marketo",
                 _ => Status.ToString()
             };
 

@@ -69,7 +69,7 @@ public class FailuresByControllerActionTodayWidget : ComponentBase
             new(
                 TimeZoneId,
                 EffectiveDate,
-                1));
+                1), CancellationToken.None);
         // Throws on a failed response, and the field then stays null, leaving the widget busy.
         errorsByControllerActionDay = apiResponse.GetContentOrThrow();
     }
@@ -82,7 +82,7 @@ public class FailuresByControllerActionTodayWidget : ComponentBase
             return;
         // Controller and action go into the query unescaped; NumberOfDays=1 and StartIndex=0
         // narrow the list to that day from its first row.
-        var url = $"marketing/business-critical-failures?Controller={clickedItem.Controller}&Action={clickedItem.Action}&EffectiveDate={clickedItem.Date}&NumberOfDays=1&StartIndex=0";
+        var url = $"marketing/business-critical-failures?Controller={clickedItem.Controller}&Action={clickedItem.Action}&EffectiveDate={clickedItem.Date.ToQueryString()}&NumberOfDays=1&StartIndex=0";
         NavigationManager.NavigateTo(url);
     }
 

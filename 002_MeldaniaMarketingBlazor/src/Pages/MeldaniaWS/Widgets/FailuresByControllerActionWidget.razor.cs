@@ -61,7 +61,7 @@ public class FailuresByControllerActionWidget : ComponentBase
             new(
                 TimeZoneId,
                 EffectiveDate,
-                NumberOfDays));
+                NumberOfDays), CancellationToken.None);
         // Throws on a failed response, leaving the grouping null and the widget busy.
         var response = apiResponse.GetContentOrThrow();
 
@@ -87,7 +87,7 @@ public class FailuresByControllerActionWidget : ComponentBase
         // either name would shift the parts.
         var seriesName = data.Series.Name.Split(':');
         // The clicked bar's own date becomes the single day shown in the list.
-        var url = $"marketing/business-critical-failures?Controller={seriesName[0]}&Action={seriesName[1]}&EffectiveDate={clickedItem.Date}&NumberOfDays=1&StartIndex=0";
+        var url = $"marketing/business-critical-failures?Controller={seriesName[0]}&Action={seriesName[1]}&EffectiveDate={clickedItem.Date.ToQueryString()}&NumberOfDays=1&StartIndex=0";
         NavigationManager.NavigateTo(url);
     }
 

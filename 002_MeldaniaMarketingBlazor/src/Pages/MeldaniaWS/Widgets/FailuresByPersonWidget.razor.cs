@@ -77,7 +77,7 @@ public partial class FailuresByPersonWidget
 
         // The clicked series name becomes the membership status filter, and NumberOfDays=1 limits
         // the list to the clicked bar's day.
-        var uri = $"marketing/business-critical-failures/person-failures?MembershipStatus={seriesLegend}&EffectiveDate={item.Date}&NumberOfDays=1&StartIndex=0";
+        var uri = $"marketing/business-critical-failures/person-failures?MembershipStatus={seriesLegend}&EffectiveDate={item.Date.ToQueryString()}&NumberOfDays=1&StartIndex=0";
 
         NavigationManager.NavigateTo(uri);
     }
