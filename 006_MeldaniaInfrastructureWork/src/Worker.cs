@@ -363,6 +363,8 @@ namespace Meldania.Infrastructure.Work
                 RaiseStatusEvent(WorkObjectEvent.Started);
                 while (!userAndSystemCancellation.IsCancellationRequested)
                 {
+                    // A pause requested during an iteration takes effect before the next one starts.
+                    pauseCancellation.ThrowIfCancellationRequested();
                     using var scope = serviceScopeFactory.CreateScope();
                     // Each iteration gets its own linked source, so a pause or a user/system
                     // cancel stops the iteration, while a push does not cancel it. It is disposed

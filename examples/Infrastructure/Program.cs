@@ -14,6 +14,7 @@ await QueueSection();
 DateRangeSection();
 RegionSection();
 RequestContextSection();
+await WorkExample.Run();
 
 static void Section(string title) => Console.WriteLine($"{Environment.NewLine}== {title}");
 

@@ -5,17 +5,28 @@ using System.Text.Json.Serialization;
 using Meldania.Pulse.Api;
 
 var builder = WebApplication.CreateBuilder(args);
+if (!builder.Environment.IsDevelopment())
+{
+    builder.WebHost.UseStaticWebAssets();
+}
+builder.Logging.AddProvider(new FileLoggerProvider(Path.Combine(PulseAdminApi.LogFolder, "pulse-api.log")));
 builder.Services.ConfigureHttpJsonOptions(options => options.SerializerOptions.Converters.Add(new JsonStringEnumConverter()));
 builder.Services.AddSingleton(SeedData.Load(builder.Environment.ContentRootPath));
 builder.Services.AddSingleton<MarketingStore>();
 builder.Services.AddSingleton<CallCenterStore>();
+builder.Services.AddSingleton<ApprovalStore>();
 new Meldania.Infrastructure.Ioc.RegistrationScanner(builder.Services, typeof(Program).Assembly).Scan();
 
 var app = builder.Build();
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
 
 app.MapMarketingApi();
 app.MapCallCenterApi();
+app.MapApprovalsApi();
 app.MapWorkApi();
+app.MapPulseAdminApi();
+app.MapFallbackToFile("index.html");
 app.Run();
 
 public partial class Program;

@@ -55,10 +55,11 @@ public class MarketingBackendTests
     [Fact]
     public void Errors_by_day_list_groups_a_persons_failures_and_filters_by_membership()
     {
-        var nonMembers = store.ErrorsByDayList(new("UTC", Anchor, 1, "Non-Member", 0, 10));
+        var anonymous = store.ErrorsByDayList(new("UTC", Anchor, 7, "Anonymous", 0, 10));
         var byDay = store.ErrorsByDay(new("UTC", Anchor, 3));
 
-        Assert.Equal([[3], [2]], nonMembers.Items.Select(i => i.BusinessCriticalFailureIds.ToArray()));
+        Assert.All(anonymous.Items, i => Assert.Equal(MembershipStatus.Anonymous, i.MembershipStatus));
+        Assert.Equal([6, 18, 23], anonymous.Items.Single(i => i.Controller == "Claims").BusinessCriticalFailureIds);
         Assert.Equal(3, byDay.Data.Select(d => d.Date).Distinct().Count());
         Assert.Equal(2, byDay.Data.Single(d => d.Date == new DateTime(2026, 1, 31) && d.MembershipStatus == MembershipStatus.NonMember).ErrorCount);
     }

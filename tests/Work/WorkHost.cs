@@ -53,6 +53,22 @@ public sealed class WorkHost : IAsyncLifetime
     }
 
     /// <summary>
+    /// Repeats the action until it was valid for each worker: a paused worker refuses to start
+    /// until its task has ended, shortly after it reports the pause.
+    /// </summary>
+    public static async Task Accepted(Func<Task<IEnumerable<WorkActionResult>>> action, params Guid[] workerIds)
+    {
+        var accepted = new HashSet<Guid>();
+        for (var i = 0; i < 250 && !workerIds.All(accepted.Contains); i++)
+        {
+            if (i > 0)
+                await Task.Delay(20);
+            accepted.UnionWith((await action()).Where(t => t.Validity == WorkActionValidity.Valid).Select(t => t.Identifier.WorkerId));
+        }
+        Assert.Subset(accepted, workerIds.ToHashSet());
+    }
+
+    /// <summary>
     /// Each call is one operation, as a server request is.
     /// </summary>
     public static void Begin() => OperationContextAccessor.Initialize(Guid.NewGuid(), OperationMode.Normal, OperationSource.HttpRequest);

@@ -52,6 +52,7 @@ public class WorkSystemTests(WorkHost host) : IClassFixture<WorkHost>
             var first = (await own.System.QueueWorkByType(typeof(RecurringWork))).WithValueUnwrap().Identifier.WorkerId;
             var second = (await own.System.QueueWorkById(workId)).WithValueUnwrap().Identifier.WorkerId;
             await own.Until(first, t => t.IsWaiting);
+            await own.Until(second, t => t.IsWaiting);
 
             Assert.Equal(WorkActionValidity.Valid, (await own.System.ExecuteWorkerAction(first, WorkAction.Push)).MaybeValue.Validity);
             await own.Until(first, t => t.IsWaiting && t.IterationTimeline.Count == 2);
@@ -59,14 +60,14 @@ public class WorkSystemTests(WorkHost host) : IClassFixture<WorkHost>
             await own.System.ExecuteWorkerAction(first, WorkAction.Pause);
             var paused = await own.Until(first, t => t.IsPaused);
             Assert.True(paused.IsStartable);
-            await own.System.ExecuteWorkerAction(first, WorkAction.Start);
+            await WorkHost.Accepted(async () => [(await own.System.ExecuteWorkerAction(first, WorkAction.Start)).MaybeValue], first);
             await own.Until(first, t => t.IsWaiting && t.IterationTimeline.Count == 3);
 
             var workResults = (await own.System.ExecuteWorkAction(workId, WorkAction.Pause)).WithValueUnwrap();
             Assert.Equal(2, workResults.Count(t => t.Validity == WorkActionValidity.Valid));
             await own.Until(second, t => t.IsPaused);
 
-            await own.System.ExecuteGlobalAction(WorkAction.Start);
+            await WorkHost.Accepted(async () => (await own.System.ExecuteGlobalAction(WorkAction.Start)).WithValueUnwrap(), first, second);
             await own.Until(second, t => t.IsWaiting && t.IterationTimeline.Count == 2);
             await own.System.ExecuteGlobalAction(WorkAction.Cancel);
             await own.Until(first, t => t.IsCancelled);
@@ -80,6 +81,19 @@ public class WorkSystemTests(WorkHost host) : IClassFixture<WorkHost>
         {
             await own.DisposeAsync();
         }
+    }
+
+    [Fact]
+    public async Task A_pause_during_an_iteration_stops_the_worker_before_its_next_iteration()
+    {
+        WorkHost.Begin();
+        var workerId = (await System.QueueWorkByType(typeof(GatedWork))).WithValueUnwrap().Identifier.WorkerId;
+        await host.Until(workerId, t => t.EventLog.Any(e => e is { Object: WorkObject.Iteration, Event: WorkObjectEvent.Started }));
+        await System.ExecuteWorkerAction(workerId, WorkAction.Pause);
+        GatedWork.Gate.SetResult();
+
+        Assert.Single((await host.Until(workerId, t => t.IsPaused)).IterationTimeline);
+        await System.ExecuteWorkerAction(workerId, WorkAction.Cancel);
     }
 
     [Fact] // J29

@@ -61,6 +61,19 @@ public class RecurringWork : Work
     public override Task<IVoidResult> Execute(CancellationToken cancellationToken) => Task.FromResult(Result.Ok());
 }
 
+[WorkMetadata("Test Gated Work", "Tests:Basic", "Recurs; each run waits for the gate and ignores cancellation.")]
+[WorkConfigRecurrenceValues(isRecurring: true, recurrenceMilliseconds: 60_000)]
+public class GatedWork : Work
+{
+    public static readonly TaskCompletionSource Gate = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+    public override async Task<IVoidResult> Execute(CancellationToken cancellationToken)
+    {
+        await Gate.Task;
+        return Result.Ok();
+    }
+}
+
 [WorkMetadata("Test Failing Work", "Tests:Failures", "Fails every time; trips its circuit breaker on the second failure.")]
 [WorkConfigRecurrenceValues(isRecurring: true, recurrenceMilliseconds: 101, circuitBreakerMaximumRestarts: 1, recoveryIntervalMilliseconds: 0)]
 public class FailingWork : Work

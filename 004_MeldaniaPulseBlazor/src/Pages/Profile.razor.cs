@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
+using Microsoft.Graph.Models.ODataErrors;
 using Meldania.Infrastructure.Blazor;
 using Meldania.Infrastructure.Blazor.PulseTheme;
 using Meldania.Infrastructure.Blazor.Services;
@@ -100,7 +101,7 @@ public class Profile : BasePulsePage
             var graphUser = await Client.Me.GetAsync();
             user = graphUser;
 
-            // The photo request sits in the same try as the user request, so a ServiceException
+            // The photo request sits in the same try as the user request, so an ODataError
             // from it is caught too. The user is already assigned by then, so the page still
             // renders without a photo. If the stream is null, userPhotoBase64 stays null and the
             // image source is the bare data-URI prefix.
@@ -114,13 +115,13 @@ public class Profile : BasePulsePage
             }
 
         }
-        catch (ServiceException ex)
+        catch (ODataError ex)
         {
             Console.WriteLine($"Error getting user info: {ex}");
         }
 
         // This runs after the catch, so the loading state clears whether or not the Graph calls
-        // succeeded. Only ServiceException is caught; any other exception skips this line.
+        // succeeded. Only ODataError is caught; any other exception skips this line.
         isBusy = false;
     }
 

@@ -43,8 +43,13 @@ public class SqlDatabase(string connectionString, IReadOnlyDictionary<SqlTableNa
         await using var connection = new SqlConnection(connectionString);
         if (existing.Count == 0)
         {
-            await connection.ExecuteAsync(
-                "if schema_id(@schema) is null exec(N'create schema ' + quotename(@schema))",
+            await connection.ExecuteAsync("""
+                if schema_id(@schema) is null
+                begin
+                    declare @createSchema nvarchar(300) = N'create schema ' + quotename(@schema);
+                    exec sp_executesql @createSchema;
+                end
+                """,
                 new { schema = table.Schema });
             await connection.ExecuteAsync($"""
                 create table {table.QuotedFQName} (

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
 using Refit;
 using Meldania.Infrastructure.Blazor;
 using Meldania.Infrastructure.Blazor.PulseTheme;

@@ -196,7 +196,7 @@ public class EntityFrameworkMigrationStatus : BasePulsePage
             if (migration.IsApplied)
             {
                 builder.OpenComponent<Icon>(52);
-                builder.AddComponentParameter(53, "Concept", IconConcept.Success);
+                builder.AddComponentParameter(53, "Concept", IconConcept.True);
                 builder.CloseComponent();
             }
             else

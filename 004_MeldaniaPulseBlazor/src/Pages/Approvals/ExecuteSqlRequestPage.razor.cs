@@ -53,8 +53,8 @@ public class ExecuteSqlRequestPage : BasePulsePage
         
         // The whole args object, including Justification, is serialized as JSON and sent by work
         // name; the property names become the payload keys the named work reads.
-        var serializedArgs = JsonSerializer.Serialize(executeSqlWorkArgs);
-        var response = await WorkApi.QueueWorkByNameWithArgs("Execute SQL Statement", new DynamicWorkArgs(serializedArgs));
+        var serializedArgs = JsonSerializer.SerializeToDocument(executeSqlWorkArgs);
+        var response = await WorkApi.QueueWorkByNameWithArgs("Execute SQL Statement", new DynamicWorkArgs(serializedArgs, null));
         // Throws on a non-success response, so isBusy is never reset and the page keeps showing
         // the loading indicator until it is reloaded.
         var workActionResult = response.GetContentOrThrow();

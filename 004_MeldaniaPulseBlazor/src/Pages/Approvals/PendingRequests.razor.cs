@@ -63,7 +63,7 @@ public class PendingRequests : BasePulsePage
         isBusy = true;
         StateHasChanged();
 
-        IReadOnlyList<Request> result = await RequestApi.GetPendingRequests(CancellationToken.None).GetContentOrThrow();
+        IReadOnlyList<Request> result = (await RequestApi.GetPendingRequests(CancellationToken.None)).GetContentOrThrow();
 
         // The split uses profile.Email, so the profile must be loaded before this runs. Each
         // request lands in exactly one list; the string comparison is ordinal and case-sensitive.
@@ -302,7 +302,7 @@ public class PendingRequests : BasePulsePage
         builder.AddAttribute(4, "class", "action-icon");
         builder.AddAttribute(5, "title", "View Details");
         builder.OpenComponent<Icon>(6);
-        builder.AddComponentParameter(7, "Concept", IconConcept.View);
+        builder.AddComponentParameter(7, "Concept", IconConcept.ViewDetails);
         builder.CloseComponent();
         builder.CloseElement();
         builder.CloseElement();

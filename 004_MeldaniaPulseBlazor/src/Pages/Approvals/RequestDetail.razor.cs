@@ -106,7 +106,7 @@ public partial class RequestDetail : BasePulsePage
     async Task LoadData(bool addDelay = false)
     {
         isBusy = true;
-        request = (await EmailProcessingApi.GetRequest(Id)).GetContentOrThrow();
+        request = (await EmailProcessingApi.GetRequest(Id, CancellationToken.None)).GetContentOrThrow();
 
         // Compares by email against the locally stored profile, which decides whether the page
         // offers Approve/Deny or Cancel.
@@ -149,7 +149,7 @@ public partial class RequestDetail : BasePulsePage
         {
             RequestId = request!.Id,
             Comment = comment
-        });
+        }, CancellationToken.None);
         response.ThrowOnFailure();
         await LoadData();
     }
@@ -162,7 +162,7 @@ public partial class RequestDetail : BasePulsePage
         {
             RequestId = request!.Id,
             Comment = comment
-        });
+        }, CancellationToken.None);
         response.ThrowOnFailure();
         await LoadData();
     }
@@ -174,7 +174,7 @@ public partial class RequestDetail : BasePulsePage
         var response = await RequestApi.CancelRequest(new CancelRequestCommand
         {
             RequestId = request!.Id,
-        });
+        }, CancellationToken.None);
 
         response.ThrowOnFailure();
         // Cancelling leaves the page instead of reloading; without a return URL it goes to the

@@ -12,7 +12,7 @@ public partial class RequestStatusBadge
     public ApprovalStatus Status { get; set; }
 
     /// <summary>
-    /// Maps each status to its label and badge color. Any status outside the three known ones
+    /// Maps each status to its label and badge color. Any status outside the four known ones
     /// throws, so new enum members need a case here.
     /// </summary>
     private MarkupString Render()
@@ -25,6 +25,8 @@ public partial class RequestStatusBadge
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Approved", BootstrapBadgeType.Success);
             case ApprovalStatus.Denied:
                 return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Denied", BootstrapBadgeType.Danger);
+            case ApprovalStatus.Cancelled:
+                return BadgeUtilities.WrapTextWithBootstrapBadgeMarkup("Cancelled", BootstrapBadgeType.Secondary);
             default:
                 throw new ArgumentOutOfRangeException();
         }

@@ -43,13 +43,13 @@ namespace Meldania.Pulse.Blazor.Shared.Work
             if (ConfigValue == true)
             {
                 builder.OpenComponent<Icon>(1);
-                builder.AddComponentParameter(2, "Concept", IconConcept.Success);
+                builder.AddComponentParameter(2, "Concept", IconConcept.True);
                 builder.CloseComponent();
             }
             else if (ConfigValue == false)
             {
                 builder.OpenComponent<Icon>(3);
-                builder.AddComponentParameter(4, "Concept", IconConcept.Failure);
+                builder.AddComponentParameter(4, "Concept", IconConcept.False);
                 builder.CloseComponent();
             }
 

@@ -70,7 +70,7 @@ public class ConfigureWorkButtons : ComponentBase
         builder.AddComponentParameter(15, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenComponent<Icon>(16);
-            content.AddComponentParameter(17, "Concept", IconConcept.Eraser);
+            content.AddComponentParameter(17, "Concept", IconConcept.ResetConfiguration);
             content.CloseComponent();
         }));
         builder.CloseComponent();

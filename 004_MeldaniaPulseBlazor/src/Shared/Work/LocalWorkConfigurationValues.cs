@@ -61,38 +61,37 @@ public class LocalWorkConfigValues
     {
         // Converts the edited values back into the immutable options the work system uses.
         var startOptions = new WorkConfigStartOptions(
-            singleInstancePerType: WorkConfigStartOptions.SingleInstancePerType,
-            singleInstancePerArg: WorkConfigStartOptions.SingleInstancePerArg,
-            executionStartPolicy: WorkConfigStartOptions.ExecutionStartPolicy
+            SingleInstancePerType: WorkConfigStartOptions.SingleInstancePerType,
+            SingleInstancePerArg: WorkConfigStartOptions.SingleInstancePerArg,
+            ExecutionStartPolicy: WorkConfigStartOptions.ExecutionStartPolicy
         );
 
         var failureOptions = new WorkConfigFailureOptions(
-            logFailuresAsWarnings: WorkConfigFailureOptions.LogFailuresAsWarnings,
-            failuresAreOk: WorkConfigFailureOptions.FailuresAreOk,
-            failureCodesToIgnore: WorkConfigFailureOptions.FailureCodesToIgnore.Split(
+            LogFailuresAsWarnings: WorkConfigFailureOptions.LogFailuresAsWarnings,
+            FailuresAreOk: WorkConfigFailureOptions.FailuresAreOk,
+            FailureCodesToIgnore: WorkConfigFailureOptions.FailureCodesToIgnore.Split(
                     ',',
                     StringSplitOptions.RemoveEmptyEntries)
         );
 
         var recurrenceOptions = new WorkConfigRecurrenceOptions(
-            isRecurring: WorkConfigRecurrenceOptions.IsRecurring,
-            recurrenceMilliseconds: WorkConfigRecurrenceOptions.RecurrenceMilliseconds,
-            restartOnFailures: WorkConfigRecurrenceOptions.RestartOnFailures,
-            restartOnUnhandledExceptions: WorkConfigRecurrenceOptions.RestartOnUnhandledExceptions,
-            circuitBreakerMaximumRestarts: WorkConfigRecurrenceOptions.CircuitBreakerMaximumRestarts,
-            maximumSuccessIterations: WorkConfigRecurrenceOptions.MaximumSuccessIterations,
-            maximumFailureIterations: WorkConfigRecurrenceOptions.MaximumFailureIterations,
-            recoveryIntervalMilliseconds: WorkConfigRecurrenceOptions.RecoveryIntervalMilliseconds,
-            sleepBeforeRestart: default
+            IsRecurring: WorkConfigRecurrenceOptions.IsRecurring,
+            RecurrenceMilliseconds: WorkConfigRecurrenceOptions.RecurrenceMilliseconds,
+            RestartOnFailures: WorkConfigRecurrenceOptions.RestartOnFailures,
+            RestartOnUnhandledExceptions: WorkConfigRecurrenceOptions.RestartOnUnhandledExceptions,
+            CircuitBreakerMaximumRestarts: WorkConfigRecurrenceOptions.CircuitBreakerMaximumRestarts,
+            MaximumSuccessIterations: WorkConfigRecurrenceOptions.MaximumSuccessIterations,
+            MaximumFailureIterations: WorkConfigRecurrenceOptions.MaximumFailureIterations,
+            RecoveryIntervalMilliseconds: WorkConfigRecurrenceOptions.RecoveryIntervalMilliseconds
         );
 
 
         var loggingOptions = new WorkConfigLoggingOptions(
-            loggingEnabled: WorkConfigLoggingOptions.LoggingEnabled,
-            logLevel: WorkConfigLoggingOptions.LogLevel,
-            purgeIntervalSeconds: WorkConfigLoggingOptions.PurgeIntervalSeconds,
-            eventLogEntriesToKeep: WorkConfigLoggingOptions.EventLogEntriesToKeep,
-            profileMode: WorkConfigLoggingOptions.ProfileMode
+            LoggingEnabled: WorkConfigLoggingOptions.LoggingEnabled,
+            LogLevel: WorkConfigLoggingOptions.LogLevel,
+            PurgeIntervalSeconds: WorkConfigLoggingOptions.PurgeIntervalSeconds,
+            EventLogEntriesToKeep: WorkConfigLoggingOptions.EventLogEntriesToKeep,
+            ProfileMode: WorkConfigLoggingOptions.ProfileMode
         );
         
         // The last constructor argument is always passed as default, so a round trip does not

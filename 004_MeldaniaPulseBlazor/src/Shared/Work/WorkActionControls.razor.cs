@@ -43,7 +43,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool CancelDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status == WorkStatus.Executing,
+            WorkContext.Work => WorkInfo?.Status == WorkStatus.Healthy,
             WorkContext.Worker => !(WorkerDetails?.IsCancellable ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };
@@ -55,7 +55,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool StartDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status is WorkStatus.Waiting or WorkStatus.Executing,
+            WorkContext.Work => WorkInfo?.Status is WorkStatus.Inactive or WorkStatus.Healthy,
             WorkContext.Worker => !(WorkerDetails?.IsStartable ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };
@@ -63,7 +63,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool PauseDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status == WorkStatus.Executing,
+            WorkContext.Work => WorkInfo?.Status == WorkStatus.Healthy,
             WorkContext.Worker => !(WorkerDetails?.IsPauseable ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };
@@ -71,7 +71,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool PushDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status == WorkStatus.Executing,
+            WorkContext.Work => WorkInfo?.Status == WorkStatus.Healthy,
             WorkContext.Worker => !(WorkerDetails?.IsWaiting ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };

@@ -116,12 +116,12 @@ public class WorkCategoryListCard : ComponentBase
 
     private static string GetNodeIcon(WorkStatus workStatus) => workStatus switch
     {
-        WorkStatus.Queued => "ri ri-question-line",
-        WorkStatus.Running => "mdi mdi-shovel text-success",
-        WorkStatus.Initializing => "ri ri-refresh-fill text-info",
-        WorkStatus.RestartRequested => "mdi mdi-shovel text-warning",
-        WorkStatus.Terminated => "ri ri-alert-fill text-danger",
-        WorkStatus.Blocked => "mdi mdi-sleep text-secondary",
+        WorkStatus.Unknown => "ri ri-question-line",
+        WorkStatus.Healthy => "mdi mdi-shovel text-success",
+        WorkStatus.Recovering => "ri ri-refresh-fill text-info",
+        WorkStatus.NeedsAttention => "mdi mdi-shovel text-warning",
+        WorkStatus.Critical => "ri ri-alert-fill text-danger",
+        WorkStatus.Inactive => "mdi mdi-sleep text-secondary",
         _ => throw new ArgumentOutOfRangeException(nameof(workStatus))
     };
 

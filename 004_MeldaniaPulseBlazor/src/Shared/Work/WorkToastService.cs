@@ -24,14 +24,13 @@ namespace Meldania.Pulse.Blazor.Shared.Work
 
             switch (workActionResult.Validity)
             {
-                case WorkActionValidity.Success:
+                case WorkActionValidity.Valid:
                     await toastService.ShowSuccess("Success", message);
                     break;
                 case WorkActionValidity.Invalid:
                     await toastService.ShowError("Failed", message);
                     break;
-                // Undetermined and any unrecognised validity are both shown as warnings.
-                case WorkActionValidity.Undetermined:
+                // Any unrecognised validity is shown as a warning.
                 default:
                     await toastService.ShowWarning("Warning", message);
                     break;

@@ -162,7 +162,7 @@ public class WorkerListCard : ComponentBase
                 builder.AddAttribute(67, "class", "btn btn-secondary");
                 builder.AddAttribute(68, "title", "View Details");
                 builder.OpenComponent<Icon>(69);
-                builder.AddComponentParameter(70, "Concept", IconConcept.Information);
+                builder.AddComponentParameter(70, "Concept", IconConcept.Info);
                 builder.CloseComponent();
                 builder.CloseElement();
                 builder.AddMarkupContent(71, "\n                            ");

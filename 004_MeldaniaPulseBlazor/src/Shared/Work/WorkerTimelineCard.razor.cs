@@ -225,7 +225,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
                             default:
                                 builder.OpenElement(82, "span");
                                 builder.OpenComponent<Icon>(83);
-                                builder.AddComponentParameter(84, "Concept", IconConcept.Information);
+                                builder.AddComponentParameter(84, "Concept", IconConcept.Info);
                                 builder.CloseComponent();
                                 builder.AddContent(85, " ");
                                 builder.AddContent(86, message.FormattedMessage);
@@ -254,7 +254,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
                     builder.OpenElement(93, "span");
                     builder.OpenElement(94, "strong");
                     builder.OpenComponent<Icon>(95);
-                    builder.AddComponentParameter(96, "Concept", IconConcept.Information);
+                    builder.AddComponentParameter(96, "Concept", IconConcept.Info);
                     builder.CloseComponent();
                     builder.AddContent(97, " Iteration Result:");
                     builder.CloseElement();
@@ -341,31 +341,31 @@ namespace Meldania.Pulse.Blazor.Shared.Work
             {
                 WorkObjectEvent.Waiting => "<i class=\"mdi mdi-clock-outline bg-info-lighten text-info timeline-icon\"></i>",
                 WorkObjectEvent.Started => "<i class=\"mdi mdi-play bg-primary-lighten text-primary timeline-icon\"></i>",
-                WorkObjectEvent.Stopped => "<i class=\"mdi mdi-stop bg-primary-lighten text-primary timeline-icon\"></i>",
+                WorkObjectEvent.Completed => "<i class=\"mdi mdi-stop bg-primary-lighten text-primary timeline-icon\"></i>",
                 WorkObjectEvent.Paused => "<i class=\"mdi mdi-pause bg-warning-lighten text-warning timeline-icon\"></i>",
-                WorkObjectEvent.Halted => "<i class=\"mdi mdi-stop-circle bg-warning-lighten text-warning timeline-icon\"></i>",
-                WorkObjectEvent.Logged => "<i class=\"mdi mdi-text bg-info-lighten text-info timeline-icon\"></i>",
+                WorkObjectEvent.CircuitBreakerTripped => "<i class=\"mdi mdi-stop-circle bg-warning-lighten text-warning timeline-icon\"></i>",
+                WorkObjectEvent.Logging => "<i class=\"mdi mdi-text bg-info-lighten text-info timeline-icon\"></i>",
                 WorkObjectEvent.Queued => "<i class=\"mdi mdi-human-queue bg-secondary-lighten text-secondary timeline-icon\"></i>",
                 WorkObjectEvent.Created => "<i class=\"mdi mdi-plus bg-secondary-lighten text-secondary timeline-icon\"></i>",
                 WorkObjectEvent.Cancelled => "<i class=\"mdi mdi-close bg-danger-lighten text-danger timeline-icon\"></i>",
                 WorkObjectEvent.Failed => "<i class=\"mdi mdi-close-circle bg-danger-lighten text-danger timeline-icon\"></i>",
-                WorkObjectEvent.Faulted => "<i class=\"mdi mdi-alert bg-danger-lighten text-danger timeline-icon\"></i>",
+                WorkObjectEvent.Exception => "<i class=\"mdi mdi-alert bg-danger-lighten text-danger timeline-icon\"></i>",
                 _ => "<i class=\"mdi mdi-progress-question bg-info-lighten text-info timeline-icon\"></i>"
             };
         }
 
         /// <summary>
         /// Colours match the icon colours in GetEventIconMarkup; events not listed, including
-        /// Waiting and Logged, use text-info.
+        /// Waiting and Logging, use text-info.
         /// </summary>
         private static string GetEventTextClass(WorkObjectEvent workObjectEvent)
         {
             return workObjectEvent switch
             {
-                WorkObjectEvent.Started or WorkObjectEvent.Stopped => "text-primary",
-                WorkObjectEvent.Paused or WorkObjectEvent.Halted => "text-warning",
+                WorkObjectEvent.Started or WorkObjectEvent.Completed => "text-primary",
+                WorkObjectEvent.Paused or WorkObjectEvent.CircuitBreakerTripped => "text-warning",
                 WorkObjectEvent.Queued or WorkObjectEvent.Created => "text-secondary",
-                WorkObjectEvent.Cancelled or WorkObjectEvent.Failed or WorkObjectEvent.Faulted => "text-danger",
+                WorkObjectEvent.Cancelled or WorkObjectEvent.Failed or WorkObjectEvent.Exception => "text-danger",
                 _ => "text-info"
             };
         }
