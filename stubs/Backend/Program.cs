@@ -27,6 +27,8 @@ app.MapApprovalsApi();
 app.MapWorkApi();
 app.MapPulseAdminApi();
 app.MapFallbackToFile("index.html");
+// Log file names end in an extension, which the plain fallback leaves out.
+app.MapFallbackToFile("admin/local-log/{*logFileName}", "index.html");
 app.Run();
 
 public partial class Program;

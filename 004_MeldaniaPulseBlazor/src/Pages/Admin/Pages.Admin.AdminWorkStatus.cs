@@ -174,8 +174,8 @@ public class AdminWorkStatus : BasePulsePage
     }
 
     /// <summary>
-    /// Only a typed ApiResponse replaces the selected work type; any other argument is ignored.
-    /// GetContentOrThrow throws on an unsuccessful response.
+    /// A typed ApiResponse replaces the selected work type; a worker's untyped response reloads the
+    /// page to show the worker's new state. GetContentOrThrow throws on an unsuccessful response.
     /// </summary>
     private async Task OnWorkerReconfigured(object arg)
     {
@@ -184,8 +184,10 @@ public class AdminWorkStatus : BasePulsePage
             var updatedWorkTypeInfo = workerResult.GetContentOrThrow();
             selectedWorkType = updatedWorkTypeInfo;
         }
-
-        await Task.CompletedTask;
+        else
+        {
+            await LoadData();
+        }
     }
 
     #endregion
@@ -268,7 +270,7 @@ public class AdminWorkStatus : BasePulsePage
                     EventCallback.Factory.Create<IReadOnlyList<WorkActionResult>>(this, _ => LoadData()));
                 column.AddComponentParameter(34, "WorkQueued",
                     EventCallback.Factory.Create<WorkActionResult>(this, _ => LoadData()));
-                // Reconfiguring only swaps the work type locally. It does not reload the page.
+                // Reconfiguring a work type only swaps it locally; a worker's reconfiguration reloads the page.
                 column.AddComponentParameter(35, "WorkerReconfigured",
                     EventCallback.Factory.Create(this, OnWorkerReconfigured));
                 column.AddComponentParameter(36, "WorkTypes", workTypes);

@@ -34,6 +34,11 @@ public class ConfigureWorkButtons : ComponentBase
     private ConfigurationForm configurationForm = null!;
     private ProblemDetails? problemDetails;
 
+    /// <summary>
+    /// Makes the modal ids unique on a page that holds the buttons of a work type and of its workers.
+    /// </summary>
+    private Guid ModalKey => Worker?.Id.WorkerId ?? WorkTypeInfo.WorkId;
+
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         // Without a Worker, every action applies to the work type's default configuration instead
@@ -77,7 +82,7 @@ public class ConfigureWorkButtons : ComponentBase
         builder.AddMarkupContent(18, "\r\n\r\n");
 
         builder.OpenComponent<Modal>(19);
-        builder.AddComponentParameter(20, "Id", "reconfigureWorker-modal");
+        builder.AddComponentParameter(20, "Id", "reconfigureWorker-modal-" + ModalKey);
         builder.AddComponentParameter(21, "Title", (RenderFragment)(title => title.AddContent(22, "Reconfigure Worker")));
         builder.AddComponentParameter(23, "Body", (RenderFragment)(body =>
         {
@@ -108,7 +113,7 @@ public class ConfigureWorkButtons : ComponentBase
         builder.AddMarkupContent(40, "\r\n");
 
         builder.OpenComponent<Modal>(41);
-        builder.AddComponentParameter(42, "Id", "resetConfiguration-modal");
+        builder.AddComponentParameter(42, "Id", "resetConfiguration-modal-" + ModalKey);
         builder.AddComponentParameter(43, "Title", (RenderFragment)(title => title.AddContent(44, "Reset Configuration")));
         builder.AddComponentParameter(45, "Body", (RenderFragment)(body =>
         {
@@ -183,8 +188,7 @@ public class ConfigureWorkButtons : ComponentBase
         await reconfigureWorkerModal.Hide();
         await ToastService.ShowSuccess("Success", $"{WorkTypeInfo.Name} worker reconfigured");
 
-        // The callback receives the API response as its argument. After a reset it is invoked
-        // without one.
+        // The callback receives the API response as its argument, after a reset too.
         if (Reconfigured.HasDelegate) await Reconfigured.InvokeAsync(reconfigureResponse);
     }
 
@@ -207,7 +211,7 @@ public class ConfigureWorkButtons : ComponentBase
         await resetConfigurationModal.Hide();
         await ToastService.ShowSuccess("Success", $"{WorkTypeInfo.Name} configuration reset");
 
-        if (Reconfigured.HasDelegate) await Reconfigured.InvokeAsync();
+        if (Reconfigured.HasDelegate) await Reconfigured.InvokeAsync(resetResponse);
     }
 
     private async Task ShowReconfigureModal()

@@ -55,7 +55,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool StartDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status is WorkStatus.Inactive or WorkStatus.Healthy,
+            WorkContext.Work => WorkInfo?.Status is WorkStatus.Recovering or WorkStatus.Healthy,
             WorkContext.Worker => !(WorkerDetails?.IsStartable ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };

@@ -153,6 +153,7 @@ public class WorkerListCard : ComponentBase
                 builder.AddComponentParameter(61, "Context", WorkActionControls.WorkContext.Worker);
                 builder.AddComponentParameter(62, "WorkerDetails", worker);
                 builder.AddComponentParameter(63, "WorkActionTaken", EventCallback.Factory.Create<IReadOnlyList<WorkActionResult>>(this, InvokeWorkActionTaken));
+                builder.AddComponentParameter(81, "WorkTypes", WorkTypes);
                 builder.CloseComponent();
                 builder.AddMarkupContent(64, "\n                            ");
 

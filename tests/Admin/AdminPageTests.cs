@@ -1,0 +1,176 @@
+using System.Text;
+using AngleSharp.Dom;
+using Bunit;
+using Meldania.Infrastructure.Work;
+using Meldania.Pulse.Blazor;
+using Meldania.Pulse.Blazor.Shared.Work;
+using Meldania.Tests.App;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
+
+namespace Meldania.Tests.Admin;
+
+public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTest(backEnd)
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    /// <summary>
+    /// Opens the work status page and picks a work in the tree, as the tree script calls back.
+    /// </summary>
+    private IRenderedComponent<Meldania.Pulse.Blazor.App> OpenWork(string name)
+    {
+        var app = RenderApp("admin/work-status");
+        app.WaitForAssertion(() => Assert.NotEmpty(JSInterop.Invocations["jsTreeFunctions.createTree"]), Wait);
+        var nodes = (IEnumerable<WorkCategoryListCard.TreeNode>)JSInterop.Invocations["jsTreeFunctions.createTree"][^1].Arguments[1]!;
+        var card = app.FindComponent<WorkCategoryListCard>();
+        card.InvokeAsync(() => card.Instance.HandleNodeSelection([nodes.Single(n => n.text.StartsWith(name)).id]));
+        app.WaitForAssertion(() => Assert.Contains($"{name} Worker List", app.Markup), Wait);
+        return app;
+    }
+
+    private static void Click(IRenderedComponent<Meldania.Pulse.Blazor.App> app, string selector)
+        => app.WaitForAssertion(() => app.Find(selector).Click(), Wait);
+
+    private static void WaitFor(IRenderedComponent<Meldania.Pulse.Blazor.App> app, params string[] texts)
+        => app.WaitForAssertion(() => Assert.All(texts, text => Assert.Contains(text, app.Find(".col-xl-6 + .col-xl-6 .card").TextContent)), Wait);
+
+    private const string Worker = ".col-xl-6 + .col-xl-6 .alert ";
+    private const string Work = ".col-xl-6 + .col-xl-6 .card-body > .row .btn-group ";
+    private const string Global = ".card-header .btn-group ";
+
+    [Fact]
+    public void J7_work_status_queues_work_and_acts_on_a_worker_a_work_and_all_work()
+    {
+        var app = OpenWork("Back End Heartbeat");
+
+        Click(app, "button[title='Queue New Work']");
+        WaitFor(app, "(Healthy)");
+        Click(app, Worker + "button[title='Pause']");
+        WaitFor(app, "(Needs Attention)", "Paused");
+        Click(app, Global + "button[title='Start']");
+        WaitFor(app, "(Healthy)");
+        Click(app, Worker + "button[title='Pause']");
+        Click(app, Work + "button[title='Cancel']");
+        WaitFor(app, "(Inactive)", "Cancelled");
+        Click(app, Work + "button[title='Purge']");
+        WaitFor(app, "Back End Heartbeat has no workers.");
+        Assert.Contains(JSInterop.Invocations["showToast"], call => call.Arguments[2]!.ToString() == "Pause Work for Back End Heartbeat");
+    }
+
+    [Fact]
+    public void J7_queues_work_with_the_arguments_of_the_schema_form()
+    {
+        var app = OpenWork("Execute SQL Statement");
+
+        app.WaitForAssertion(() => app.Find("#SqlStatement").Change("SELECT 1"), Wait);
+        app.Find("#ConnectionStringName").Change("Reporting");
+        app.Find("#Justification").Change("checking");
+        app.FindAll("button").Single(b => b.TextContent == "Execute").Click();
+
+        WaitFor(app, "Arguments", "\"SqlStatement\":\"SELECT 1\"");
+    }
+
+    [Fact]
+    public void J7_type_configuration_updates_and_resets_and_a_reconfigured_worker_can_be_reset()
+    {
+        var app = OpenWork("Back End Heartbeat");
+        IElement Input(string scope, string id) => app.Find($"{scope}.modal #{id}");
+        var type = ".col-xl-6 + .col-xl-6 .card-body > .row ";
+
+        app.WaitForAssertion(() => Input(type, "MaximumSuccessIterations").Change("30"), Wait);
+        app.FindAll(type + ".modal button").First(b => b.TextContent == "Reconfigure").Click();
+        app.WaitForAssertion(() => Assert.Equal("30", Input(type, "MaximumSuccessIterations").GetAttribute("value")), Wait);
+        app.FindAll(type + ".modal button").First(b => b.TextContent == "Reset").Click();
+        app.WaitForAssertion(() => Assert.Equal("25", Input(type, "MaximumSuccessIterations").GetAttribute("value")), Wait);
+
+        Click(app, "button[title='Queue New Work']");
+        Click(app, Worker + "button[title='Pause']");
+        app.WaitForAssertion(() => Input(Worker, "RecurrenceMilliseconds").Change("7000"), Wait);
+        app.FindAll(Worker + ".modal button").First(b => b.TextContent == "Reconfigure").Click();
+        app.WaitForAssertion(() => Assert.False(app.Find(Worker + "button[title='Reset worker configuration to default values']").HasAttribute("disabled")), Wait);
+    }
+
+    [Fact]
+    public void J8_worker_detail_shows_details_timeline_and_configuration_against_defaults()
+    {
+        var app = OpenWork("Back End Heartbeat");
+        Click(app, "button[title='Queue New Work']");
+        app.WaitForAssertion(() => app.Find(Worker + "a[title='View Details']"), Wait);
+        Services.GetRequiredService<NavigationManager>().NavigateTo(app.Find(Worker + "a[title='View Details']").GetAttribute("href")!);
+
+        app.WaitForAssertion(() => Assert.Contains("Request Description: Back End Heartbeat", app.Find(".tab-content").TextContent), Wait);
+        Assert.Contains("Created By: Pulse User", app.Markup);
+        Assert.Contains("Worker Queued", app.Markup);
+        Click(app, "button[title='Pause']");
+        app.WaitForAssertion(() => app.Find("#RecurrenceMilliseconds").Change("9000"), Wait);
+        app.FindAll("button").First(b => b.TextContent == "Reconfigure").Click();
+        app.WaitForAssertion(() => Assert.Contains("Default: 5000", app.Markup), Wait);
+        app.FindAll("button").First(b => b.TextContent == "Reset").Click();
+        app.WaitForAssertion(() => Assert.DoesNotContain("Default: 5000", app.Markup), Wait);
+    }
+
+    [Fact]
+    public void J9_local_log_lists_the_files_and_downloads_a_files_bytes()
+    {
+        var app = RenderApp("admin/local-log");
+
+        Click(app, "tr:has(a[href='admin/local-log/pulse-api-seed.log']) button");
+
+        app.WaitForAssertion(() => Assert.NotEmpty(JSInterop.Invocations["downloadFileFromStream"]), Wait);
+        var call = JSInterop.Invocations["downloadFileFromStream"][0];
+        var bytes = ((MemoryStream)((DotNetStreamReference)call.Arguments[1]!).Stream).ToArray();
+        Assert.Equal(("pulse-api-seed.log", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "logs", "pulse-api-seed.log"))),
+            (call.Arguments[0], Encoding.UTF8.GetString(bytes)));
+    }
+
+    [Fact]
+    public void J10_log_viewer_shows_the_last_entries_by_line_count_and_level()
+    {
+        var app = RenderApp("admin/local-log/pulse-api-seed.log");
+        IElement Item(string text) => app.FindAll(".dropdown-item").Single(a => a.TextContent == text);
+
+        app.WaitForAssertion(() => Assert.Equal(5, app.FindAll("tbody tr").Count), Wait);
+        Item("Error").Click();
+        app.WaitForAssertion(() => Assert.Contains("1 are Error level entries", app.Markup), Wait);
+        Assert.Contains("The statement failed.", app.Find("tbody").TextContent);
+        Item("All").Click();
+        Item("10").Click();
+        app.WaitForAssertion(() => Assert.Contains("Showing last 10 of 5 entries.", app.Markup), Wait);
+    }
+
+    [Fact]
+    public void J11_migration_status_lists_each_contexts_migrations_and_warns_of_unapplied_ones()
+    {
+        var app = RenderApp("admin/entity-framework-migration-status");
+
+        app.WaitForAssertion(() => Assert.Contains("Unapplied Migrations Exist", app.Markup), Wait);
+        Assert.Contains("PulseDbContext - 20260120110000_AddExecutionDuration", app.Find(".alert").TextContent);
+        Assert.Equal(["PulseDbContext Migrations", "WorkSystemDbContext Migrations"], app.FindAll("h4").Select(h => h.TextContent.Trim()).Where(t => t.EndsWith("Migrations")));
+    }
+
+    [Theory]
+    [InlineData(WorkStatus.Healthy, true)]
+    [InlineData(WorkStatus.Recovering, true)]
+    [InlineData(WorkStatus.NeedsAttention, false)]
+    [InlineData(WorkStatus.Inactive, false)]
+    public void A_work_that_runs_cannot_be_started_again(WorkStatus status, bool disabled)
+    {
+        var controls = Render<WorkActionControls>(p => p.Add(c => c.Context, WorkActionControls.WorkContext.Work)
+            .Add(c => c.WorkInfo, new WorkInfo(Guid.NewGuid(), "W", "", "C", status, [])));
+
+        Assert.Equal(disabled, controls.Find("button[title='Start']").HasAttribute("disabled"));
+    }
+
+    [Fact]
+    public void The_tree_has_an_icon_for_every_work_status()
+    {
+        var hierarchy = new WorkInfoHierarchy("C", [], Enum.GetValues<WorkStatus>().Select(s => new WorkInfo(Guid.NewGuid(), s.ToString(), "", "C", s, [])).ToList());
+
+        Render<WorkCategoryListCard>(p => p.Add(c => c.WorkInfoHierarchyList, [hierarchy]));
+
+        var nodes = (IEnumerable<WorkCategoryListCard.TreeNode>)JSInterop.Invocations["jsTreeFunctions.createTree"][^1].Arguments[1]!;
+        Assert.Equal(Enum.GetValues<WorkStatus>().Length + 1, nodes.Select(n => n.icon).Distinct().Count());
+    }
+}
