@@ -1,6 +1,7 @@
 using System.Text;
 using AngleSharp.Dom;
 using Bunit;
+using Bunit.Extensions.WaitForHelpers;
 using Meldania.Infrastructure.Work;
 using Meldania.Pulse.Blazor;
 using Meldania.Pulse.Blazor.Shared.Work;
@@ -17,24 +18,61 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
     /// <summary>
-    /// Opens the work status page and picks a work in the tree, as the tree script calls back.
+    /// Opens the work status page, picks a work in the tree as the tree script calls back, and
+    /// cancels and purges all work, as the tests share one back end.
     /// </summary>
     private IRenderedComponent<Meldania.Pulse.Blazor.App> OpenWork(string name)
     {
         var app = RenderApp("admin/work-status");
-        app.WaitForAssertion(() => Assert.NotEmpty(JSInterop.Invocations["jsTreeFunctions.createTree"]), Wait);
+        app.WaitForAssertion(() => Assert.NotEmpty(JSInterop.Invocations["prismHighlightAll"]), Wait);
         var nodes = (IEnumerable<WorkCategoryListCard.TreeNode>)JSInterop.Invocations["jsTreeFunctions.createTree"][^1].Arguments[1]!;
         var card = app.FindComponent<WorkCategoryListCard>();
+        var loads = JSInterop.Invocations["prismHighlightAll"].Count;
         card.InvokeAsync(() => card.Instance.HandleNodeSelection([nodes.Single(n => n.text.StartsWith(name)).id]));
-        app.WaitForAssertion(() => Assert.Contains($"{name} Worker List", app.Markup), Wait);
+        app.WaitForAssertion(() => Assert.True(JSInterop.Invocations["prismHighlightAll"].Count > loads), Wait);
+        Act(app, Global + "button[title='Cancel']");
+        Act(app, Global + "button[title='Purge']");
+        WaitFor(app, $"{name} has no workers.");
         return app;
     }
 
-    private static void Click(IRenderedComponent<Meldania.Pulse.Blazor.App> app, string selector)
-        => app.WaitForAssertion(() => app.Find(selector).Click(), Wait);
+    /// <summary>
+    /// Clicks the first element of the selector (with the text, when given) once it is rendered.
+    /// </summary>
+    private static void Click(IRenderedComponent<Meldania.Pulse.Blazor.App> app, string selector, string? text = null)
+        => app.WaitForAssertion(() => app.FindAll(selector).First(e => text == null || e.TextContent == text).Click(), Wait);
 
-    private static void WaitFor(IRenderedComponent<Meldania.Pulse.Blazor.App> app, params string[] texts)
-        => app.WaitForAssertion(() => Assert.All(texts, text => Assert.Contains(text, app.Find(".col-xl-6 + .col-xl-6 .card").TextContent)), Wait);
+    /// <summary>
+    /// Clicks and waits for the page's reload, which ends by highlighting the code blocks, and for
+    /// the renders that follow it.
+    /// </summary>
+    private void Act(IRenderedComponent<Meldania.Pulse.Blazor.App> app, string selector, string? text = null)
+    {
+        var loads = JSInterop.Invocations["prismHighlightAll"].Count;
+        Click(app, selector, text);
+        app.WaitForAssertion(() => Assert.True(JSInterop.Invocations["prismHighlightAll"].Count > loads), Wait);
+        app.InvokeAsync(() => { }).Wait();
+    }
+
+    /// <summary>
+    /// Waits for the worker list to show the texts, refreshing the page as a user would while the
+    /// worker finishes a running iteration.
+    /// </summary>
+    private void WaitFor(IRenderedComponent<Meldania.Pulse.Blazor.App> app, params string[] texts)
+    {
+        for (var tries = 0; ; tries++)
+        {
+            try
+            {
+                app.WaitForAssertion(() => Assert.All(texts, text => Assert.Contains(text, app.Find(".col-xl-6 + .col-xl-6 .card").TextContent)), TimeSpan.FromSeconds(2));
+                return;
+            }
+            catch (WaitForFailedException) when (tries < 5)
+            {
+                Act(app, "button[title='Refresh']");
+            }
+        }
+    }
 
     private const string Worker = ".col-xl-6 + .col-xl-6 .alert ";
     private const string Work = ".col-xl-6 + .col-xl-6 .card-body > .row .btn-group ";
@@ -45,16 +83,17 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     {
         var app = OpenWork("Back End Heartbeat");
 
-        Click(app, "button[title='Queue New Work']");
+        Act(app, "button[title='Queue New Work']");
         WaitFor(app, "(Healthy)");
-        Click(app, Worker + "button[title='Pause']");
+        Act(app, Worker + "button[title='Pause']");
         WaitFor(app, "(Needs Attention)", "Paused");
-        Click(app, Global + "button[title='Start']");
+        Act(app, Global + "button[title='Start']");
         WaitFor(app, "(Healthy)");
-        Click(app, Worker + "button[title='Pause']");
-        Click(app, Work + "button[title='Cancel']");
+        Act(app, Worker + "button[title='Pause']");
+        WaitFor(app, "(Needs Attention)");
+        Act(app, Work + "button[title='Cancel']");
         WaitFor(app, "(Inactive)", "Cancelled");
-        Click(app, Work + "button[title='Purge']");
+        Act(app, Work + "button[title='Purge']");
         WaitFor(app, "Back End Heartbeat has no workers.");
         Assert.Contains(JSInterop.Invocations["showToast"], call => call.Arguments[2]!.ToString() == "Pause Work for Back End Heartbeat");
     }
@@ -64,10 +103,10 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     {
         var app = OpenWork("Execute SQL Statement");
 
-        app.WaitForAssertion(() => app.Find("#SqlStatement").Change("SELECT 1"), Wait);
+        app.Find("#SqlStatement").Change("SELECT 1");
         app.Find("#ConnectionStringName").Change("Reporting");
         app.Find("#Justification").Change("checking");
-        app.FindAll("button").Single(b => b.TextContent == "Execute").Click();
+        Act(app, "button", "Execute");
 
         WaitFor(app, "Arguments", "\"SqlStatement\":\"SELECT 1\"");
     }
@@ -76,39 +115,47 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     public void J7_type_configuration_updates_and_resets_and_a_reconfigured_worker_can_be_reset()
     {
         var app = OpenWork("Back End Heartbeat");
-        IElement Input(string scope, string id) => app.Find($"{scope}.modal #{id}");
-        var type = ".col-xl-6 + .col-xl-6 .card-body > .row ";
+        var type = ".card-body > .row > .col-12 > ";
+        IElement Input(string scope, string field = "MaximumSuccessIterations") => app.Find(scope + "[id^=reconfigureWorker] #" + field);
 
-        app.WaitForAssertion(() => Input(type, "MaximumSuccessIterations").Change("30"), Wait);
-        app.FindAll(type + ".modal button").First(b => b.TextContent == "Reconfigure").Click();
-        app.WaitForAssertion(() => Assert.Equal("30", Input(type, "MaximumSuccessIterations").GetAttribute("value")), Wait);
-        app.FindAll(type + ".modal button").First(b => b.TextContent == "Reset").Click();
-        app.WaitForAssertion(() => Assert.Equal("25", Input(type, "MaximumSuccessIterations").GetAttribute("value")), Wait);
+        Input(type).Change("30");
+        Click(app, type + "[id^=reconfigureWorker] button", "Reconfigure");
+        app.WaitForAssertion(() => Assert.Equal("30", Input(type).GetAttribute("value")), Wait);
+        Click(app, type + "[id^=resetConfiguration] button", "Reset");
+        app.WaitForAssertion(() => Assert.Equal("25", Input(type).GetAttribute("value")), Wait);
 
-        Click(app, "button[title='Queue New Work']");
-        Click(app, Worker + "button[title='Pause']");
-        app.WaitForAssertion(() => Input(Worker, "RecurrenceMilliseconds").Change("7000"), Wait);
-        app.FindAll(Worker + ".modal button").First(b => b.TextContent == "Reconfigure").Click();
+        Act(app, "button[title='Queue New Work']");
+        Act(app, Worker + "button[title='Pause']");
+        WaitFor(app, "Paused");
+        Input(Worker, "RecurrenceMilliseconds").Change("7000");
+        Act(app, Worker + "[id^=reconfigureWorker] button", "Reconfigure");
         app.WaitForAssertion(() => Assert.False(app.Find(Worker + "button[title='Reset worker configuration to default values']").HasAttribute("disabled")), Wait);
+        var modalIds = app.FindAll(".modal").Select(m => m.Id).ToList();
+        Assert.Equal(modalIds.Count, modalIds.Distinct().Count());
     }
 
     [Fact]
     public void J8_worker_detail_shows_details_timeline_and_configuration_against_defaults()
     {
         var app = OpenWork("Back End Heartbeat");
-        Click(app, "button[title='Queue New Work']");
-        app.WaitForAssertion(() => app.Find(Worker + "a[title='View Details']"), Wait);
-        Services.GetRequiredService<NavigationManager>().NavigateTo(app.Find(Worker + "a[title='View Details']").GetAttribute("href")!);
+        Act(app, "button[title='Queue New Work']");
+        Act(app, Worker + "button[title='Pause']");
+        WaitFor(app, "Paused");
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        navigation.NavigateTo(app.Find(Worker + "a[title='View Details']").GetAttribute("href")!);
 
         app.WaitForAssertion(() => Assert.Contains("Request Description: Back End Heartbeat", app.Find(".tab-content").TextContent), Wait);
-        Assert.Contains("Created By: Pulse User", app.Markup);
-        Assert.Contains("Worker Queued", app.Markup);
-        Click(app, "button[title='Pause']");
-        app.WaitForAssertion(() => app.Find("#RecurrenceMilliseconds").Change("9000"), Wait);
-        app.FindAll("button").First(b => b.TextContent == "Reconfigure").Click();
+        Assert.Contains("Created By: Pulse User", app.Find(".tab-content").TextContent);
+        Assert.Contains("Worker Paused", app.Markup);
+        Click(app, "button[title='Change worker configuration values']");
+        app.Find("#RecurrenceMilliseconds").Change("9000");
+        Click(app, "button", "Reconfigure");
         app.WaitForAssertion(() => Assert.Contains("Default: 5000", app.Markup), Wait);
-        app.FindAll("button").First(b => b.TextContent == "Reset").Click();
+        Click(app, "button[title='Reset worker configuration to default values']");
+        Click(app, "button", "Reset");
         app.WaitForAssertion(() => Assert.DoesNotContain("Default: 5000", app.Markup), Wait);
+        Click(app, "button[title='Start']");
+        app.WaitForAssertion(() => Assert.Contains("admin/work-status?workId=", navigation.Uri), Wait);
     }
 
     [Fact]
@@ -129,14 +176,13 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     public void J10_log_viewer_shows_the_last_entries_by_line_count_and_level()
     {
         var app = RenderApp("admin/local-log/pulse-api-seed.log");
-        IElement Item(string text) => app.FindAll(".dropdown-item").Single(a => a.TextContent == text);
 
         app.WaitForAssertion(() => Assert.Equal(5, app.FindAll("tbody tr").Count), Wait);
-        Item("Error").Click();
+        Click(app, ".dropdown-item", "Error");
         app.WaitForAssertion(() => Assert.Contains("1 are Error level entries", app.Markup), Wait);
         Assert.Contains("The statement failed.", app.Find("tbody").TextContent);
-        Item("All").Click();
-        Item("10").Click();
+        Click(app, ".dropdown-item", "All");
+        Click(app, ".dropdown-item", "10");
         app.WaitForAssertion(() => Assert.Contains("Showing last 10 of 5 entries.", app.Markup), Wait);
     }
 
@@ -151,16 +197,17 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     }
 
     [Theory]
-    [InlineData(WorkStatus.Healthy, true)]
-    [InlineData(WorkStatus.Recovering, true)]
-    [InlineData(WorkStatus.NeedsAttention, false)]
-    [InlineData(WorkStatus.Inactive, false)]
-    public void A_work_that_runs_cannot_be_started_again(WorkStatus status, bool disabled)
+    [InlineData(WorkStatus.Healthy, true, false)]
+    [InlineData(WorkStatus.Recovering, true, false)]
+    [InlineData(WorkStatus.NeedsAttention, false, false)]
+    [InlineData(WorkStatus.Inactive, false, true)]
+    public void A_work_that_runs_cannot_be_started_again_and_one_without_workers_cannot_be_paused(WorkStatus status, bool disabled, bool pauseDisabled)
     {
         var controls = Render<WorkActionControls>(p => p.Add(c => c.Context, WorkActionControls.WorkContext.Work)
             .Add(c => c.WorkInfo, new WorkInfo(Guid.NewGuid(), "W", "", "C", status, [])));
 
         Assert.Equal(disabled, controls.Find("button[title='Start']").HasAttribute("disabled"));
+        Assert.Equal(pauseDisabled, controls.Find("button[title='Pause']").HasAttribute("disabled"));
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using AngleSharp.Dom;
 using Bunit;
 using Meldania.Infrastructure.Blazor.MultiSelectControl;
-using Meldania.Pulse.Api;
 using Meldania.Tests.App;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -26,8 +25,18 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
 
     private static IElement Form(IRenderedComponent<Pulse.Blazor.App> app, string text) => app.FindAll("form").Single(f => f.TextContent.Contains(text));
 
+    /// <summary>
+    /// Acts on the render tree as it is now (pages re-render while they load).
+    /// </summary>
+    private static Task On(IRenderedComponent<Pulse.Blazor.App> app, Action act) => app.InvokeAsync(act);
+
     private static Task ClickBar(IRenderedComponent<Pulse.Blazor.App> app, string title)
-        => app.InvokeAsync(() => app.FindAll("rect").Single(r => r.TextContent == title).Click());
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindAll("rect"), r => r.TextContent == title), Wait);
+        return On(app, () => app.FindAll("rect").Single(r => r.TextContent == title).Click());
+    }
+
+    private static Task LoadMore(IRenderedComponent<Pulse.Blazor.App> app) => On(app, () => app.FindAll("button").Single(b => b.TextContent == "Load More").Click());
 
     private static Task Select(IRenderedComponent<Pulse.Blazor.App> app, string selectId, string value)
         => app.InvokeAsync(() => app.FindComponents<MultiSelect>().Single(s => s.Instance.Id == selectId).Instance.HandleSelect(value));
@@ -53,8 +62,8 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         Assert.Contains($"AggregationItem=4", app.FindAll("a[href^='marketing/offers?']")[6].GetAttribute("href"));
 
         await Select(app, "company-select", "VetStrategy");
-        app.FindAll("#filter-modal input.form-control")[1].Change("5");
-        app.Find("#filter-modal form").Submit();
+        await On(app, () => app.FindAll("#filter-modal input.form-control")[1].Change("5"));
+        await On(app, () => app.Find("#filter-modal form").Submit());
 
         app.WaitForAssertion(() => Assert.Equal("2", app.Find(".badge.bg-info").TextContent), Wait);
         Assert.Contains("Last 5 Days Offer Trend", app.Markup);
@@ -77,7 +86,7 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         Assert.Contains("Offers  17", app.Markup);
 
         await Select(app, "issue-source-select", "1");
-        app.Find("#filter-modal form").Submit();
+        await On(app, () => app.Find("#filter-modal form").Submit());
 
         app.WaitForAssertion(() => Assert.Equal(8, app.FindAll("table.table-sm tbody tr").Count), Wait);
         Assert.All(app.FindAll("table.table-sm tbody tr td:nth-child(8)"), cell => Assert.Equal("Vet Portal", cell.TextContent.Trim()));
@@ -101,34 +110,35 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
     }
 
     [Fact]
-    public void J15_api_log_shows_the_last_day_and_loads_more()
+    public async Task J15_api_log_shows_the_last_day_and_loads_more()
     {
         var app = RenderApp("admin/api-log");
 
         app.WaitForAssertion(() => Assert.Equal(20, app.FindAll("tbody tr").Count), Wait);
         Assert.Contains("mktorest.com", app.Find("tbody tr td:nth-child(2)").TextContent);
 
-        app.FindAll("button").Single(b => b.TextContent == "Load More").Click();
+        await LoadMore(app);
 
         app.WaitForAssertion(() => Assert.InRange(app.FindAll("tbody tr").Count, 21, 26), Wait);
         Assert.True(app.FindAll("button").Single(b => b.TextContent == "Load More").HasAttribute("disabled"));
     }
 
     [Fact]
-    public void J16_export_history_shows_fifteen_days_loads_more_and_deletes_a_confirmed_entry()
+    public async Task J16_export_history_shows_fifteen_days_loads_more_and_deletes_a_confirmed_entry()
     {
         var app = RenderApp("admin/export-history");
 
         app.WaitForAssertion(() => Assert.Equal(20, app.FindAll("tbody tr").Count), Wait);
-        app.FindAll("button").Single(b => b.TextContent == "Load More").Click();
+        await LoadMore(app);
         app.WaitForAssertion(() => Assert.Equal(32, app.FindAll("tbody tr").Count), Wait);
         Assert.Contains("Are you sure you want to delete export history with Id: 32?", app.Find("#fill-danger-modal32").TextContent);
 
-        app.Find("#fill-danger-modal32 .modal-footer .btn-light").Click();
+        await On(app, () => app.Find("#fill-danger-modal32 .modal-footer .btn-light").Click());
 
         app.WaitForAssertion(() => Assert.Equal(20, app.FindAll("tbody tr").Count), Wait);
         Assert.Empty(app.FindAll("#fill-danger-modal32"));
-        Assert.DoesNotContain(backEnd.Services.GetRequiredService<MarketingStore>().ExportHistorySnapshot(), e => e.Id == 32);
+        await LoadMore(app);
+        app.WaitForAssertion(() => Assert.Equal(31, app.FindAll("tbody tr").Count), Wait);
     }
 
     [Fact]
@@ -137,16 +147,19 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         KeepLocalStorage("BusinessDashboardStickyConfig");
         var app = RenderApp("marketing/business-critical-failures/dashboard");
 
-        try { app.WaitForAssertion(() => Assert.Equal(10, app.FindAll("tbody tr").Count), Wait); } catch { Console.WriteLine("MARKUP " + app.Markup); throw; }
-        Assert.Equal(["Unique Business Critical Failures Per Day", "Business Critical Failures By Controller Action Today"], Texts(app.FindAll("h4.card-title")));
+        app.WaitForAssertion(() =>
+        {
+            Assert.Equal(10, app.FindAll("tbody tr").Count);
+            Assert.Equal(["Unique Business Critical Failures Per Day", "Business Critical Failures By Controller Action Today"], Texts(app.FindAll("h4.card-title")));
+        }, Wait);
 
-        Form(app, "Widgets").QuerySelectorAll("input[type=checkbox]")[1].Change(true);
-        Form(app, "Widgets").Submit();
+        await On(app, () => Form(app, "Widgets").QuerySelectorAll("input[type=checkbox]")[1].Change(true));
+        await On(app, () => Form(app, "Widgets").Submit());
         app.WaitForAssertion(() => Assert.Equal(3, app.FindAll("h4.card-title").Count), Wait);
         Assert.Contains("\"ShowFailuresByControllerActionWidget\":true", Stored("BusinessDashboardStickyConfig"));
 
-        Form(app, "Days of History").QuerySelectorAll("input")[1].Change("7");
-        Form(app, "Days of History").Submit();
+        await On(app, () => Form(app, "Days of History").QuerySelectorAll("input")[1].Change("7"));
+        await On(app, () => Form(app, "Days of History").Submit());
         app.WaitForAssertion(() => Assert.Contains("\"NumberOfDays\":7", Stored("BusinessDashboardStickyConfig")), Wait);
 
         await ClickBar(app, $"Member {Today:MM-dd}: 3");
@@ -156,7 +169,7 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
     }
 
     [Fact]
-    public void J18_failures_list_follows_the_url_filters_and_pages()
+    public async Task J18_failures_list_follows_the_url_filters_and_pages()
     {
         KeepLocalStorage("BusinessDashboardStickyConfig", "{\"ItemsPerPage\":4}");
         var app = RenderApp("marketing/business-critical-failures?Controller=Claims&IsMember=true");
@@ -164,7 +177,7 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         app.WaitForAssertion(() => Assert.Contains("Showing 1 - 4 of 6", app.Markup), Wait);
         Assert.All(app.FindAll("tbody tr td:nth-child(3)"), cell => Assert.Equal("Claims / Create", cell.TextContent.Trim()));
 
-        app.Find(".mdi-chevron-right").ParentElement!.Click();
+        await On(app, () => app.Find(".mdi-chevron-right").ParentElement!.Click());
 
         app.WaitForAssertion(() => Assert.Equal(2, app.FindAll("tbody tr").Count), Wait);
         Assert.Contains("Showing 5 - 6 of 6", app.Markup);
@@ -172,7 +185,7 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
     }
 
     [Fact]
-    public void J19_person_failures_lists_a_membership_status_and_pages_by_the_chosen_page_size()
+    public async Task J19_person_failures_lists_a_membership_status_and_pages_by_the_chosen_page_size()
     {
         KeepLocalStorage("BusinessDashboardStickyConfig");
         var app = RenderApp("marketing/business-critical-failures/person-failures?MembershipStatus=Member&NumberOfDays=7");
@@ -180,10 +193,10 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         app.WaitForAssertion(() => Assert.Equal(14, app.FindAll("tbody tr").Count), Wait);
         Assert.All(app.FindAll("tbody tr td:first-child"), cell => Assert.Equal("Member", cell.TextContent));
 
-        Form(app, "Membership Status").QuerySelectorAll("input")[2].Change("5");
-        Form(app, "Membership Status").Submit();
+        await On(app, () => Form(app, "Membership Status").QuerySelectorAll("input")[2].Change("5"));
+        await On(app, () => Form(app, "Membership Status").Submit());
         app.WaitForAssertion(() => Assert.Contains("Showing 1 - 5 of 14", app.Markup), Wait);
-        app.Find(".mdi-chevron-right").ParentElement!.Click();
+        await On(app, () => app.Find(".mdi-chevron-right").ParentElement!.Click());
 
         app.WaitForAssertion(() => Assert.Contains("Showing 6 - 10 of 14", app.Markup), Wait);
         Assert.Contains("MembershipStatus=Member", Navigation.Uri);

@@ -170,11 +170,11 @@ public class Offers : BasePulsePage
 
         var filterOptions = await MarketingSessionStorage.GetOfferMetricFilterOptions();
 
-        // timeZoneInfo is set in OnParametersSetAsync, so this only trips if Virtualize asks for
-        // rows before that has run.
+        // Virtualize asks for rows on its first render, before OnParametersSetAsync has read the
+        // profile; the Refresh at the end of OnParametersSetAsync then loads them.
         if (timeZoneInfo == null)
         {
-            throw new InvalidOperationException("Internal error: Timezone is not available");
+            return new ItemsProviderResult<OfferSummary>([], 0);
         }
 
         // Kept in a field so OfferFilterSummary shows the filters of the last fetch. It stays null

@@ -43,7 +43,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool CancelDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status == WorkStatus.Healthy,
+            WorkContext.Work => WorkInfo?.Status == WorkStatus.Inactive,
             WorkContext.Worker => !(WorkerDetails?.IsCancellable ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };
@@ -63,7 +63,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool PauseDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status == WorkStatus.Healthy,
+            WorkContext.Work => WorkInfo?.Status == WorkStatus.Inactive,
             WorkContext.Worker => !(WorkerDetails?.IsPauseable ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };
@@ -71,7 +71,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work
         private bool PushDisabled => Context switch
         {
             WorkContext.Global => false,
-            WorkContext.Work => WorkInfo?.Status == WorkStatus.Healthy,
+            WorkContext.Work => WorkInfo?.Status == WorkStatus.Inactive,
             WorkContext.Worker => !(WorkerDetails?.IsWaiting ?? true),
             _ => throw new ArgumentOutOfRangeException("Context")
         };
