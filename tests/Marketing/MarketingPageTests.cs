@@ -1,6 +1,9 @@
 using AngleSharp.Dom;
 using Bunit;
 using Meldania.Infrastructure.Blazor.MultiSelectControl;
+using Meldania.Marketing.Blazor.Services;
+using Meldania.Marketing.Contracts.Offers;
+using Meldania.Pulse.Api;
 using Meldania.Tests.App;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -211,5 +214,19 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         Assert.Equal(["language-json", "language-json", "language-csharp", "language-json"], app.FindAll("pre code").Select(c => c.ClassName!));
         Assert.Contains("\"planId\": 6", app.Find("pre code").TextContent);
         Assert.NotEmpty(JSInterop.Invocations["prismHighlightAll"]);
+    }
+
+    [Theory]
+    [InlineData("CAN", "", "", "CAN", "CA-ON,CA-BC,CA-QC")]
+    [InlineData("CAN,USA", "US-TX", "", "USA,CAN", "CA-ON,CA-BC,CA-QC,US-TX")]
+    [InlineData("", "AU-VIC", "US East", "AUS", "AU-VIC,US-NY,US-FL")]
+    public void Offer_filters_take_a_country_without_chosen_regions_as_all_its_regions(string countries, string regions, string markets, string shownCountries, string sent)
+    {
+        static List<string> Split(string value) => value.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+        var options = new SeedData(Path.Combine(AppContext.BaseDirectory, "data")).Read<OfferMetricFilterOptions>("marketing-filter-options.json");
+        var config = new StickyFilterConfig { IsoAlpha3CountryCodes = Split(countries), RegionCodes = Split(regions), Markets = Split(markets) };
+
+        Assert.Equal(Split(shownCountries), config.GetCountryCodesWithInference());
+        Assert.Equal(Split(sent), config.GetCombinedRegionCodes(options));
     }
 }

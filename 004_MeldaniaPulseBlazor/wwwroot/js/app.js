@@ -61,7 +61,7 @@ window.showToast = function (level, heading, text) {
 };
 
 window.initializeSelect2 = function (id, parentDropDownId) {
-    $('#' + id).select2(parentDropDownId ? { dropdownParent: $('#' + parentDropDownId) } : {});
+    $('#' + id).select2(parentDropDownId ? { dropdownParent: $(parentDropDownId) } : {});
 };
 
 window.setValuesSelect2 = function (id, values) {
