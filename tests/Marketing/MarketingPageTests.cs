@@ -42,7 +42,10 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
     private static Task LoadMore(IRenderedComponent<Pulse.Blazor.App> app) => On(app, () => app.FindAll("button").Single(b => b.TextContent == "Load More").Click());
 
     private static Task Select(IRenderedComponent<Pulse.Blazor.App> app, string selectId, string value)
-        => app.InvokeAsync(() => app.FindComponents<MultiSelect>().Single(s => s.Instance.Id == selectId).Instance.HandleSelect(value));
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<MultiSelect>(), s => s.Instance.Id == selectId), Wait);
+        return app.InvokeAsync(() => app.FindComponents<MultiSelect>().Single(s => s.Instance.Id == selectId).Instance.HandleSelect(value));
+    }
 
     /// <summary>
     /// Lets the browser's local storage keep what the pages store under <paramref name="key"/>.
