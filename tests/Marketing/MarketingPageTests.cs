@@ -216,7 +216,7 @@ public class MarketingPageTests(WebApplicationFactory<Program> backEnd) : PulseA
         app.WaitForAssertion(() => Assert.Contains("Policy / Renew", app.Markup), Wait);
         Assert.Equal(["language-json", "language-json", "language-csharp", "language-json"], app.FindAll("pre code").Select(c => c.ClassName!));
         Assert.Contains("\"planId\": 6", app.Find("pre code").TextContent);
-        Assert.NotEmpty(JSInterop.Invocations["prismHighlightAll"]);
+        app.WaitForAssertion(() => Assert.NotEmpty(JSInterop.Invocations["prismHighlightAll"]), Wait);
     }
 
     [Theory]
