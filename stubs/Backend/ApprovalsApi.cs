@@ -98,7 +98,7 @@ public class ApprovalStore
     public OffsetDataPage<Request> Page(GetApprovalRequestsRequest request)
     {
         lock (gate)
-            return MarketingStore.Page(requests
+            return SeedData.Page(requests
                 .Where(r => (request.DateFrom is not { } from || r.RequestTime >= from) && (request.DateTo is not { } to || r.RequestTime <= to))
                 .Where(r => request.ApprovalStatus is not { } status || r.Status == status)
                 .OrderByDescending(r => r.RequestTime)

@@ -88,7 +88,7 @@ public class CallCenterStore
     public OffsetDataPage<MailMessageSummary> GetSummaries(GetMailMessageSummariesRequest request)
     {
         lock (gate)
-            return Page(InWindow(request.DateFrom, request.DateTo, request.MailMessageSourceMailboxAddress)
+            return SeedData.Page(InWindow(request.DateFrom, request.DateTo, request.MailMessageSourceMailboxAddress)
                 .Where(m => request.CategoryId is not { } categoryId || m.Message.Classifications.Any(c => IsUnder(c.Category, categoryId)))
                 .Where(m => request.IsLabeled is not { } isLabeled || m.Message.Labels.Any() == isLabeled)
                 .Where(m => request.LabelingAssignedToUserId is null || SameText(m.AssignedTo, request.LabelingAssignedToUserId))
@@ -173,7 +173,7 @@ public class CallCenterStore
     public OffsetDataPage<MailMessageClaimSubmission> GetClaims(GetMailMessageClaimSubmissionsRequest request)
     {
         lock (gate)
-            return Page(ClaimsIn(request.DateFrom, request.DateTo, request.ClaimSubmissionStatus, request.MailMessageSourceMailboxAddress)
+            return SeedData.Page(ClaimsIn(request.DateFrom, request.DateTo, request.ClaimSubmissionStatus, request.MailMessageSourceMailboxAddress)
                 .Select(c => new MailMessageClaimSubmission(c.Id, c.MailMessageId, c.CustomerInfo?.Ref, c.PolicyInfo?.Ref, c.HospitalInfo?.UniqueId,
                     c.Invoice?.TotalAmount, c.InvoiceAttachmentId, c.CreatedOn, c.SubmittedOn, c.ClaimNumber, c.Status, c.Mailbox)),
                 request);
@@ -290,13 +290,6 @@ public class CallCenterStore
         => label.Id == categoryId || label.ParentId == categoryId || label.GrandParentId == categoryId || label.GreatGrandParentId == categoryId;
 
     private static bool SameText(string? a, string? b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-
-    private static OffsetDataPage<T> Page<T>(IEnumerable<T> items, OffsetRequest request)
-    {
-        var all = items.ToList();
-        var page = all.Skip(request.Offset).Take(request.Count).ToList();
-        return new(page, request.Offset, page.Count, all.Count);
-    }
 
     private StoredMessage ToStored(SeedMessage m, Dictionary<string, byte[]> blobs)
     {

@@ -15,8 +15,8 @@ public static class MarketingApi
         app.MapGet(Routes.OfferMetrics.V1.FilterOptions, (MarketingStore store) => store.FilterOptions);
         app.MapPost(Routes.OfferMetrics.V1.HomeDashboard, (OfferMetricHomeConfiguration configuration, MarketingStore store) => store.HomeDashboard(configuration));
 
-        app.MapPost(Routes.Offers.V1.GetOffersByDate, (GetOffersByDateRequest request, MarketingStore store) => MarketingStore.Page(store.OffersByDate(request), request));
-        app.MapPost(Routes.Offers.V1.GetOffersByEmail, (GetOffersByEmailRequest request, MarketingStore store) => MarketingStore.Page(
+        app.MapPost(Routes.Offers.V1.GetOffersByDate, (GetOffersByDateRequest request, MarketingStore store) => SeedData.Page(store.OffersByDate(request), request));
+        app.MapPost(Routes.Offers.V1.GetOffersByEmail, (GetOffersByEmailRequest request, MarketingStore store) => SeedData.Page(
             store.Offers.Where(o => string.Equals(o.EmailAddress, request.EmailAddress?.Trim(), StringComparison.OrdinalIgnoreCase)).Select(MarketingStore.Summary), request));
         app.MapGet(Routes.Offers.V1.GetOfferById, (Guid offerId, MarketingStore store) =>
             store.Offers.FirstOrDefault(o => o.OfferId == offerId) is { } offer ? Results.Ok(offer) : Results.NotFound());
@@ -202,7 +202,7 @@ public class MarketingStore
             .OrderBy(i => i.Date).ToList());
 
     public OffsetDataPage<ErrorsByDayListResponseItem> ErrorsByDayList(ErrorsByDayListRequest request)
-        => Page(FailuresInWindow(request.IanaTimeZoneId, request.EffectiveDate, request.NumberDays)
+        => SeedData.Page(FailuresInWindow(request.IanaTimeZoneId, request.EffectiveDate, request.NumberDays)
             .Select(f => f.Seed)
             .Where(f => string.IsNullOrWhiteSpace(request.MembershipStatus) || f.MembershipStatus.Value == request.MembershipStatus)
             .GroupBy(f => (f.MembershipStatus.Value, Person: PersonKey(f)))
@@ -219,7 +219,7 @@ public class MarketingStore
             .OrderBy(i => i.Date).ThenBy(i => i.Controller).ThenBy(i => i.Action).ToList());
 
     public OffsetDataPage<ErrorsByControllerActionDayListResponseItem> ErrorsByControllerActionDayList(ErrorsByControllerActionDayListRequest request)
-        => Page(FailuresInWindow(request.IanaTimeZoneId, request.EffectiveDate, request.NumberDays)
+        => SeedData.Page(FailuresInWindow(request.IanaTimeZoneId, request.EffectiveDate, request.NumberDays)
             .Select(f => f.Seed)
             .Where(f => Matches(f.Failure.Controller, request.Controller) && Matches(f.Failure.Action, request.Action)
                 && Matches(f.EmailAddress, request.EmailAddress) && Matches(f.PetName, request.PetName)
@@ -252,13 +252,6 @@ public class MarketingStore
     {
         var midnight = day.ToDateTime(TimeOnly.MinValue);
         return new DateTimeOffset(midnight, zone.GetUtcOffset(midnight));
-    }
-
-    public static OffsetDataPage<T> Page<T>(IEnumerable<T> items, OffsetRequest request)
-    {
-        var all = items.ToList();
-        var page = all.Skip(Math.Max(request.Offset, 0)).Take(Math.Max(request.Count, 0)).ToList();
-        return new OffsetDataPage<T>(page, request.Offset, page.Count, all.Count);
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 // Part of the stand-in back end (see Program.cs).
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Meldania.Infrastructure.Structures;
 
 namespace Meldania.Pulse.Api;
 
@@ -23,4 +24,14 @@ public class SeedData(string dataFolder)
         => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(dataFolder, fileName)), JsonOptions)!;
 
     public string FolderPath => dataFolder;
+
+    /// <summary>
+    /// The items of one offset page, with the count of all items.
+    /// </summary>
+    public static OffsetDataPage<T> Page<T>(IEnumerable<T> items, OffsetRequest request)
+    {
+        var all = items.ToList();
+        var page = all.Skip(request.Offset).Take(request.Count).ToList();
+        return new OffsetDataPage<T>(page, request.Offset, page.Count, all.Count);
+    }
 }

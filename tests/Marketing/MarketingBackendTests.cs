@@ -47,7 +47,7 @@ public class MarketingBackendTests
         var from = new DateTimeOffset(Anchor.ToDateTime(TimeOnly.MinValue), TimeSpan.Zero);
         var filters = new OfferMetricSelectedFilters { ProblemType = problemType, AggregationItem = item, SLASeconds = sla };
 
-        var page = MarketingStore.Page(store.OffersByDate(new(from, from.AddDays(1), 2, 2, filters)), new(2, 2));
+        var page = SeedData.Page(store.OffersByDate(new(from, from.AddDays(1), 2, 2, filters)), new(2, 2));
 
         Assert.Equal((total, Math.Min(2, total - 2)), (page.TotalCount, page.Items.Count));
     }
