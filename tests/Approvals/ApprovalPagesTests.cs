@@ -92,13 +92,13 @@ public class ApprovalPagesTests(WebApplicationFactory<Program> backEnd) : PulseA
     {
         var app = RenderApp("approvals/execute-sql");
         app.WaitForAssertion(() => app.Find("#SqlStatement").Change("SELEC * FROM"), Timeout);
-        app.Find("#ConnectionStringName").Change("PulseDbContext");
-        app.Find("#Justification").Change("J6 test");
-        app.Find("#SqlStatement").Closest("form")!.Submit();
+        app.WaitForAssertion(() => app.Find("#ConnectionStringName").Change("PulseDbContext"), Timeout);
+        app.WaitForAssertion(() => app.Find("#Justification").Change("J6 test"), Timeout);
+        app.WaitForAssertion(() => app.Find("#SqlStatement").Closest("form")!.Submit(), Timeout);
         Assert.Contains("Incorrect syntax near 'SELEC'", app.Find("#SqlStatement").ParentElement!.TextContent);
 
-        app.Find("#SqlStatement").Change("SELECT 1");
-        app.Find("#SqlStatement").Closest("form")!.Submit();
+        app.WaitForAssertion(() => app.Find("#SqlStatement").Change("SELECT 1"), Timeout);
+        app.WaitForAssertion(() => app.Find("#SqlStatement").Closest("form")!.Submit(), Timeout);
         app.WaitForAssertion(() => Assert.Contains("/admin/worker-detail/", Navigation.Uri), Timeout);
 
         var request = await Until(() => Store.Pending().SingleOrDefault(r => r.Justification == "J6 test"));
