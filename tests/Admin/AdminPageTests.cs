@@ -121,6 +121,8 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
         Input(type).Change("30");
         Click(app, type + "[id^=reconfigureWorker] button", "Reconfigure");
         app.WaitForAssertion(() => Assert.Equal("30", Input(type).GetAttribute("value")), Wait);
+        Act(app, "button[title='Refresh']");
+        Assert.Equal("30", Input(type).GetAttribute("value"));
         Click(app, type + "[id^=resetConfiguration] button", "Reset");
         app.WaitForAssertion(() => Assert.Equal("25", Input(type).GetAttribute("value")), Wait);
 
@@ -142,7 +144,8 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
         Act(app, Worker + "button[title='Pause']");
         WaitFor(app, "Paused");
         var navigation = Services.GetRequiredService<NavigationManager>();
-        navigation.NavigateTo(app.Find(Worker + "a[title='View Details']").GetAttribute("href")!);
+        var detail = app.Find(Worker + "a[title='View Details']").GetAttribute("href")!;
+        navigation.NavigateTo(detail);
 
         app.WaitForAssertion(() => Assert.Contains("Request Description: Back End Heartbeat", app.Find(".tab-content").TextContent), Wait);
         Assert.Contains("Created By: Pulse User", app.Find(".tab-content").TextContent);
@@ -156,6 +159,11 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
         app.WaitForAssertion(() => Assert.DoesNotContain("Default: 5000", app.Markup), Wait);
         Click(app, "button[title='Start']");
         app.WaitForAssertion(() => Assert.Contains("admin/work-status?workId=", navigation.Uri), Wait);
+
+        navigation.NavigateTo(detail);
+        Click(app, "button[title='Cancel']");
+        Click(app, "button[title='Purge']");
+        app.WaitForAssertion(() => Assert.Contains("WORKER NOT FOUND", app.Markup), Wait);
     }
 
     [Fact]

@@ -1,8 +1,6 @@
 using Bunit;
 using Meldania.Pulse.Blazor;
-using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Testing;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace Meldania.Tests.App;
 
@@ -20,10 +18,10 @@ public class ShellTests(WebApplicationFactory<Program> backEnd) : PulseAppTest(b
         Assert.Contains(app.FindAll(".side-nav-title"), title => title.TextContent == "Admin");
         Assert.NotNull(app.Find("a[href='marketing/offers']"));
 
-        app.Find("#top-search").Change("someone@example.com");
+        app.Find("#top-search").Change("someone+pulse@example.com");
         app.Find(".app-search form").Submit();
 
-        Assert.EndsWith("/marketing/offers?emailAddress=someone@example.com", Services.GetRequiredService<NavigationManager>().Uri);
+        app.WaitForAssertion(() => Assert.Equal("someone+pulse@example.com", app.Find(".col-auto .badge.bg-primary").TextContent), TimeSpan.FromSeconds(10));
     }
 
     [Fact]

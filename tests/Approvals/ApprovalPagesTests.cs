@@ -75,16 +75,19 @@ public class ApprovalPagesTests(WebApplicationFactory<Program> backEnd) : PulseA
         app.Find(".btn-group .btn-info").Click();
         app.WaitForAssertion(() => Assert.Equal($"Showing 21 - {total} of {total}", app.Find(".col-7").TextContent.Trim()), Timeout);
         Assert.Equal(total - 20, app.FindAll("tbody tr").Count);
+        Assert.Equal("2", app.Find(".breadcrumb-item.active").TextContent);
+
+        // A new date window starts at its first page.
+        app.Find("#dateFromInput").Change(DateTime.Today.AddDays(-30).ToString());
+        var wider = Total(DateTime.Today.AddDays(-30), null);
+        Assert.True(wider > total);
+        app.WaitForAssertion(() => Assert.Equal($"Showing 1 - 20 of {wider}", app.Find(".col-7").TextContent.Trim()), Timeout);
+        Assert.Equal("Request History", app.Find(".breadcrumb-item.active").TextContent);
 
         Navigation.NavigateTo(app.FindAll(".dropdown-menu a").Single(a => a.TextContent == "Approved").GetAttribute("href")!);
-        var approved = Total(DateTime.Today.AddDays(-6), ApprovalStatus.Approved);
-        app.WaitForAssertion(() => Assert.Equal($"Showing 1 - {approved} of {approved}", app.Find(".col-7").TextContent.Trim()), Timeout);
+        var approved = Total(DateTime.Today.AddDays(-30), ApprovalStatus.Approved);
+        app.WaitForAssertion(() => Assert.Equal($"Showing 1 - {Math.Min(20, approved)} of {approved}", app.Find(".col-7").TextContent.Trim()), Timeout);
         Assert.All(app.FindAll("tbody tr"), row => Assert.Contains("Approved", row.Children[3].TextContent));
-
-        app.Find("#dateFromInput").Change(DateTime.Today.AddDays(-30).ToString());
-        var wider = Total(DateTime.Today.AddDays(-30), ApprovalStatus.Approved);
-        Assert.True(wider > approved);
-        app.WaitForAssertion(() => Assert.Equal($"Showing 1 - {wider} of {wider}", app.Find(".col-7").TextContent.Trim()), Timeout);
     }
 
     [Fact]

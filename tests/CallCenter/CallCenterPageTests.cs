@@ -77,9 +77,11 @@ public class CallCenterPageTests(WebApplicationFactory<Program> backEnd) : Pulse
         Do(() => app.Find(".btn-group.float-end button.btn-info").Click());
         At("StartIndex=20$");
         Do(() => Assert.StartsWith("Showing 21 - ", app.Find(".col-7").TextContent));
+        Do(() => Assert.Equal("2", app.Find(".breadcrumb-item.active").TextContent));
 
         Navigation.NavigateTo(policyHref);
         Do(() => Assert.Equal($"Showing 1 - {policyCount} of {policyCount}", app.Find(".col-7").TextContent));
+        Do(() => Assert.Equal("Email Classification", app.Find(".breadcrumb-item.active").TextContent));
 
         Do(() => Option("service@example.com").Click());
         Do(() => Option("No").Click());

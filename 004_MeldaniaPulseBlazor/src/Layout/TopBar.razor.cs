@@ -31,7 +31,7 @@ public class TopBar : ComponentBase
             return;
         }
 
-        NavigationManager.NavigateTo("marketing/offers?emailAddress=" + this.topBarSearchForm.EmailAddress);
+        NavigationManager.NavigateTo("marketing/offers?emailAddress=" + Uri.EscapeDataString(this.topBarSearchForm.EmailAddress));
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -167,12 +167,15 @@ public class EmailClassification : BasePulsePage
         dataPage = (await EmailProcessingApi.GetMailMessageSummaries(new GetMailMessageSummariesRequest(StartDate, EndDate, CategoryId, StartIndex, PageSize, IsLabeled, null, MailMessageSourceMailboxAddress), CancellationToken.None)).GetContentOrThrow();
 
         // Page number is one-based. With PageSize 20, StartIndex 0 to 19 gives page 1 and
-        // StartIndex 40 gives page 3. The breadcrumb only changes past the first page, and it is
-        // never reset here, so going back to page 1 keeps the last number shown.
+        // StartIndex 40 gives page 3. The first page shows the default label.
         var index = StartIndex / PageSize + 1;
         if (index > 1)
         {
             breadcrumbLabel = index.ToString();
+        }
+        else
+        {
+            breadcrumbLabel = "Email Classification";
         }
 
         if (addDelay)

@@ -48,7 +48,7 @@ public partial class AdminWorkerDetail : BasePulsePage, IDisposable
         await base.OnInitializedAsync();
     }
     /// <summary>
-    /// async void: an exception thrown by Refresh here, such as a missing worker, is not observed
+    /// async void: an exception thrown by Refresh here, such as a failed call, is not observed
     /// by any awaiting caller.
     /// </summary>
     private async void TimerCallback()
@@ -62,14 +62,10 @@ public partial class AdminWorkerDetail : BasePulsePage, IDisposable
         workTypes = workTypeResponse.GetContentOrThrow();
 
         var wd = await WorkerApi.GetWorkerDetailsById(WorkerId);
-        workerDetail = wd.GetContentOrThrow();
+        // A worker that is gone (404) leaves workerDetail null, and the page shows "WORKER NOT FOUND".
+        workerDetail = wd.StatusCode == System.Net.HttpStatusCode.NotFound ? null : wd.GetContentOrThrow();
 
-        if (workerDetail == null)
-        {
-            throw new InvalidOperationException($"Worker not found with id: {WorkerId}");
-        }
-
-        loadedWorkType = workTypes.FirstOrDefault(wt => wt.WorkId == workerDetail.Id.WorkId);
+        loadedWorkType = workTypes.FirstOrDefault(wt => wt.WorkId == workerDetail?.Id.WorkId);
 
         isBusy = false;
         // Timer ticks run off the render context, so the re-render is marshalled through

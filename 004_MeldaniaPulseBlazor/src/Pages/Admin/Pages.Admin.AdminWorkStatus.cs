@@ -174,7 +174,7 @@ public class AdminWorkStatus : BasePulsePage
     }
 
     /// <summary>
-    /// A typed ApiResponse replaces the selected work type; a worker's untyped response reloads the
+    /// A typed ApiResponse replaces the selected work type and its entry in the list; a worker's untyped response reloads the
     /// page to show the worker's new state. GetContentOrThrow throws on an unsuccessful response.
     /// </summary>
     private async Task OnWorkerReconfigured(object arg)
@@ -183,6 +183,7 @@ public class AdminWorkStatus : BasePulsePage
         {
             var updatedWorkTypeInfo = workerResult.GetContentOrThrow();
             selectedWorkType = updatedWorkTypeInfo;
+            workTypes = workTypes.Select(wt => wt.WorkId == updatedWorkTypeInfo.WorkId ? updatedWorkTypeInfo : wt).ToList();
         }
         else
         {

@@ -138,13 +138,13 @@ public partial class RequestHistory : BasePulsePage
 
     private void UpdateStartDate()
     {
-        var uri = Navigation.GetUriWithQueryParameter("StartDate", StartDate);
+        var uri = Navigation.GetUriWithQueryParameters(new Dictionary<string, object?> { { "StartDate", StartDate }, { nameof(StartIndex), 0 } });
         Navigation.NavigateTo(uri);
     }
 
     private void UpdateEndDate()
     {
-        var uri = Navigation.GetUriWithQueryParameter("EndDate", EndDate);
+        var uri = Navigation.GetUriWithQueryParameters(new Dictionary<string, object?> { { "EndDate", EndDate }, { nameof(StartIndex), 0 } });
         Navigation.NavigateTo(uri);
     }
 
@@ -168,12 +168,15 @@ public partial class RequestHistory : BasePulsePage
         // Throws on a failed response, leaving isBusy set.
         dataPage = response.GetContentOrThrow();
 
-        // Index 40 with size 20 is page 3. The label is only ever replaced, never reset to the
-        // default.
+        // Index 40 with size 20 is page 3; the first page shows the default label.
         var currentPageNum = StartIndex / PageSize + 1;
         if (currentPageNum > 1)
         {
             breadcrumbLabel = currentPageNum.ToString();
+        }
+        else
+        {
+            breadcrumbLabel = "Request History";
         }
 
         if (addDelay)
