@@ -74,19 +74,28 @@ public class ExecuteSqlWork(ApprovalStore approvals, IHostEnvironment environmen
         {
             using var connection = new SqliteConnection($"Data Source={Path.Combine(folder.FullName, source + ".db")}");
             connection.Open();
+            // RecordsAffected carries the connection's last INSERT/UPDATE/DELETE count into later DDL (and pooled
+            // connections carry it from one work to the next), so the rows changed are counted by total_changes().
+            using var changes = connection.CreateCommand();
+            changes.CommandText = "SELECT total_changes()";
+            var before = (long)changes.ExecuteScalar()!;
             using var command = connection.CreateCommand();
             command.CommandText = args.SqlStatement;
-            using var reader = command.ExecuteReader();
-            do
+            int recordsAffected;
+            using (var reader = command.ExecuteReader())
             {
-                var rows = 0;
-                while (reader.Read())
-                    rows++;
-                if (reader.FieldCount > 0)
-                    messages.Add(new(source, $"({rows} rows returned)", DateTimeOffset.UtcNow, []));
-            } while (reader.NextResult());
-            if (reader.RecordsAffected >= 0)
-                messages.Add(new(source, $"({reader.RecordsAffected} rows affected)", DateTimeOffset.UtcNow, []));
+                do
+                {
+                    var rows = 0;
+                    while (reader.Read())
+                        rows++;
+                    if (reader.FieldCount > 0)
+                        messages.Add(new(source, $"({rows} rows returned)", DateTimeOffset.UtcNow, []));
+                } while (reader.NextResult());
+                recordsAffected = reader.RecordsAffected;
+            }
+            if (recordsAffected >= 0)
+                messages.Add(new(source, $"({(long)changes.ExecuteScalar()! - before} rows affected)", DateTimeOffset.UtcNow, []));
         }
         catch (SqliteException e)
         {
