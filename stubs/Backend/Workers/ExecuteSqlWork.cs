@@ -81,20 +81,16 @@ public class ExecuteSqlWork(ApprovalStore approvals, IHostEnvironment environmen
             var before = (long)changes.ExecuteScalar()!;
             using var command = connection.CreateCommand();
             command.CommandText = args.SqlStatement;
-            int recordsAffected;
-            using (var reader = command.ExecuteReader())
+            using var reader = command.ExecuteReader();
+            do
             {
-                do
-                {
-                    var rows = 0;
-                    while (reader.Read())
-                        rows++;
-                    if (reader.FieldCount > 0)
-                        messages.Add(new(source, $"({rows} rows returned)", DateTimeOffset.UtcNow, []));
-                } while (reader.NextResult());
-                recordsAffected = reader.RecordsAffected;
-            }
-            if (recordsAffected >= 0)
+                var rows = 0;
+                while (reader.Read())
+                    rows++;
+                if (reader.FieldCount > 0)
+                    messages.Add(new(source, $"({rows} rows returned)", DateTimeOffset.UtcNow, []));
+            } while (reader.NextResult());
+            if (reader.RecordsAffected >= 0)
                 messages.Add(new(source, $"({(long)changes.ExecuteScalar()! - before} rows affected)", DateTimeOffset.UtcNow, []));
         }
         catch (SqliteException e)

@@ -174,8 +174,9 @@ public class AdminWorkStatus : BasePulsePage
     }
 
     /// <summary>
-    /// A typed ApiResponse replaces the selected work type and its entry in the list; a worker's untyped response reloads the
-    /// page to show the worker's new state. GetContentOrThrow throws on an unsuccessful response.
+    /// A typed ApiResponse replaces the selected work type and its entry in the list; a worker's
+    /// untyped response reloads the page to show the worker's new state. GetContentOrThrow throws
+    /// on an unsuccessful response.
     /// </summary>
     private async Task OnWorkerReconfigured(object arg)
     {
