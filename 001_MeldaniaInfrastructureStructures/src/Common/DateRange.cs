@@ -5,8 +5,7 @@ namespace Meldania.Infrastructure.Structures.Common;
 public record DateRange(DateTime RangeStart, DateTime RangeEnd, string Name)
 {
     /// <summary>
-    /// Built on first use and cached; the positional properties are init-only, so a `with` copy
-    /// shares the cached value and can go out of date.
+    /// Built on first use and cached; a `with` copy builds its own caches from its own bounds.
     /// </summary>
     private readonly Lazy<List<DateOnly>> range = 
         new(() => DateRange.Dates(RangeStart, RangeEnd).ToList());
@@ -36,6 +35,19 @@ public record DateRange(DateTime RangeStart, DateTime RangeEnd, string Name)
             new DateTime(rangeEnd,   new TimeOnly(23,59,59,999,999)), 
             name)
     { }
+
+    protected DateRange(DateRange original)
+    {
+        RangeStart = original.RangeStart;
+        RangeEnd = original.RangeEnd;
+        Name = original.Name;
+        range = new(() => DateRange.Dates(RangeStart, RangeEnd).ToList());
+        yesterday = new(() => YesterdayFrom(RangeStart));
+        today = new(() => TodayFrom(RangeEnd));
+        yearToDate = new(() => YearToDateFrom(RangeStart));
+        thisMonth = new(() => ThisMonthFrom(RangeStart));
+        lastMonth = new(() => LastMonthFrom(RangeStart));
+    }
 
     public IEnumerable<DateOnly> DatesInRange => range.Value;
     public DateRange ThisMonth => thisMonth.Value;
