@@ -58,8 +58,9 @@ public abstract class QueueProcessorBase<T>
             if (status == value)
                 return;
 
-            OnStateChange?.Invoke(this, new QueueProcessorStateChangedEventArgs(status, value));
+            QueueProcessorState previous = status;
             status = value;
+            OnStateChange?.Invoke(this, new QueueProcessorStateChangedEventArgs(previous, value));
         }
     }
 
@@ -117,12 +118,14 @@ public abstract class QueueProcessorBase<T>
                 }
             }
             catch (OperationCanceledException) { }
+            finally
+            {
+                // The same state is reached when adding completes, when the loop is cancelled, or when
+                // an event handler throws outside the per-item catch.
+                Status = QueueProcessorState.Stopped;
+            }
 
-            // The same state is reached when adding completes, when the loop is cancelled, or when
-            // an event handler throws outside the per-item catch.
-            Status = QueueProcessorState.Stopped;
-
-        }, combinedCancellationToken);
+        });
     }
 
     /// <inheritdoc/>
