@@ -21,7 +21,7 @@ internal class QueueProcessorForServiceFactory<TItem>(
     ILifetimeServices lifetimeServices) : QueueProcessorBase<TItem>(processQueue)
 {
     /// <inheritdoc/>
-    public override Task<bool> ProcessItem(TItem item)
+    public override async Task<bool> ProcessItem(TItem item)
     {
         IServiceScope? serviceScope = null;
 
@@ -45,10 +45,9 @@ internal class QueueProcessorForServiceFactory<TItem>(
 
         try
         {
-            // The task is returned without being awaited, so the finally block disposes the scope
-            // or transient as soon as the task is handed back, before asynchronous work has
-            // finished.
-            return processor.Process(item);
+            // The task is awaited, so the finally block disposes the scope or transient only
+            // after asynchronous work has finished.
+            return await processor.Process(item);
         }
         finally
         {
