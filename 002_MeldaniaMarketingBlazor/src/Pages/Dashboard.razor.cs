@@ -56,6 +56,7 @@ namespace Meldania.Marketing.Blazor.Pages
             catch (AccessTokenNotAvailableException e)
             {
                 DebugService.Log<Dashboard>("AccessTokenNotAvailableException: " + e.Message, "", nameof(OnParametersSetAsync));
+                e.Redirect();
             }
             await base.OnParametersSetAsync();
         }
