@@ -112,6 +112,11 @@ public class ApprovalPagesTests(WebApplicationFactory<Program> backEnd) : PulseA
         Navigation.NavigateTo($"approvals/request-detail/{request.Id}");
         app.WaitForAssertion(() => Assert.Contains("(1 rows returned)", app.Find(".bg-dark").TextContent), Timeout);
         Assert.Equal("SELECT 1", app.Find("code.language-sql").TextContent);
+
+        // The same page then shows another work type's request with its own arguments.
+        Navigation.NavigateTo("approvals/request-detail/2");
+        app.WaitForAssertion(() => Assert.Equal("{\"OlderThanDays\":30}", app.Find("code.language-json").TextContent), Timeout);
+        Assert.Empty(app.FindAll("code.language-sql"));
     }
 
     [Fact]

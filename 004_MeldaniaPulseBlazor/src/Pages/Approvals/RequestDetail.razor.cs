@@ -114,6 +114,8 @@ public partial class RequestDetail : BasePulsePage
 
         // Only this exact work type string gets the typed SQL view; any other type leaves both SQL
         // fields null, so the markup falls back to the raw arguments JSON.
+        executeSqlWorkArgs = null;
+        executeSqlWorkResult = null;
         if (request.WorkTypeAssemblyQualifiedName == "Meldania.Pulse.Api.Workers.ExecuteSqlWork, Meldania.Pulse.Api")
         {
             if (request.ExecutionArgsJson != null)
