@@ -200,7 +200,7 @@ public partial class QueueNewWorkButton : ComponentBase, IDisposable
             if (WorkTypeArgumentJsonSchema != null)
             {
                 var jsonPayload = BuildDynamicWorkArgsPayload();
-                workArgs = JsonSerializer.SerializeToDocument(jsonPayload);
+                workArgs = JsonDocument.Parse(jsonPayload);
             }
 
             // The form values are converted into configuration overrides that are sent alongside
