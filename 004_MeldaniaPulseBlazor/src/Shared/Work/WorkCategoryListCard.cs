@@ -13,7 +13,7 @@ namespace Meldania.Pulse.Blazor.Shared.Work;
 /// Card with the category tree of all work types and global work actions. The tree itself is drawn
 /// by script into the "jstree" div, not by this render tree.
 /// </summary>
-public class WorkCategoryListCard : ComponentBase
+public class WorkCategoryListCard : ComponentBase, IDisposable
 {
     [Parameter]
     public IReadOnlyList<WorkInfoHierarchy> WorkInfoHierarchyList { get; set; } = Array.Empty<WorkInfoHierarchy>();
@@ -22,6 +22,8 @@ public class WorkCategoryListCard : ComponentBase
     public IReadOnlyList<WorkTypeInfo> WorkTypes { get; set; } = Array.Empty<WorkTypeInfo>();
 
     private List<TreeNode> treeData = [];
+
+    private DotNetObjectReference<WorkCategoryListCard>? objReference;
     
     [Parameter]
     public EventCallback<IReadOnlyList<WorkActionResult>> WorkActionTaken { get; set; }
@@ -131,9 +133,14 @@ public class WorkCategoryListCard : ComponentBase
         // the current data. An empty list skips the call and leaves the div as it is.
         if (treeData.Count > 0)
         {
-            var objReference = DotNetObjectReference.Create(this);
+            objReference ??= DotNetObjectReference.Create(this);
             await JsRuntime.InvokeVoidAsync("jsTreeFunctions.createTree", "jstree", treeData, objReference);
         }
+    }
+
+    public void Dispose()
+    {
+        objReference?.Dispose();
     }
 
     private async Task InvokeWorkActionTaken(IReadOnlyList<WorkActionResult> result)
