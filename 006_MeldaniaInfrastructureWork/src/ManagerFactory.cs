@@ -50,6 +50,7 @@ public class ManagerFactory : IManagerFactory, ISingletonService
 				try
 				{
 					onManagerCreated(newManager);
+					managers[managerType] = newManager;
 					return newManager;
 				}
 				catch
