@@ -237,9 +237,10 @@ public sealed class StandaloneWorkHost : IDisposable, IWorkSystemService
         => WorkSystemService.StreamEvents(onEventAction, eventFilter, cancellationToken);
 
     /// <summary>
-    /// Does nothing: the provider built in Initialize is not disposed here.
+    /// Disposes the provider built in Initialize, if one was built.
     /// </summary>
     public void Dispose()
     {
+        (_services as IDisposable)?.Dispose();
     }
 }
