@@ -85,7 +85,7 @@ namespace Meldania.Infrastructure.Work
 
 				// Insertion order follows the attribute constructor, which the check above made
 				// equal to TConfig's parameter order.
-				configCtorParams.Add(sourceParams[configParam.Name.ToLower()].Name, configParam.DefaultValue);
+				configCtorParams.Add(sourceParams[configParam.Name.ToLowerInvariant()].Name, configParam.DefaultValue);
 			}
 
 			return (TConfig)workConfigCtor.Invoke([.. configCtorParams.Values]);
