@@ -28,5 +28,5 @@ namespace Meldania.Infrastructure.Work;
 /// </param>
 [SuppressMessage("StyleCop.CSharp.DocumentationRules", "SA1313:Parameter names should begin with lower-case letter", Justification = "Pascal case for record properties.")]
 [SuppressMessage("StyleCop.CSharp.DocumentationRules", "SA1611:Element parameters should be documented", Justification = "Record properties.")]
-public record WorkConfigLoggingOptions(bool? LoggingEnabled = default, LogLevel? LogLevel = default, int? PurgeIntervalSeconds = default, int? EventLogEntriesToKeep = default, bool? ProfileMode = false);
+public record WorkConfigLoggingOptions(bool? LoggingEnabled = default, LogLevel? LogLevel = default, int? PurgeIntervalSeconds = default, int? EventLogEntriesToKeep = default, bool? ProfileMode = default);
 #pragma warning restore SA1649 // SA1649FileNameMustMatchTypeName
