@@ -345,7 +345,9 @@ internal class WorkOrchestrator
                             {
                                 // If a matching instance is already active, the result is an OK
                                 // value carrying an Invalid action result, not a failure.
-                                if (manager.IsActiveByArgs(args))
+                                if (configuration.RunningValues.StartConfiguration.SingleInstancePerType
+                                    ? managersByWorkerId.Values.Any(t => t.WorkId == manager.WorkId && t.IsActiveByArgs(null))
+                                    : manager.IsActiveByArgs(args))
                                 {
                                     return Result.OkValue(WorkActionResult.Invalid(workTypeMetadata.WorkId, WorkAction.Start, ErrorCodesWork.Info.SingleInstanceCurrentlyActive, singleInstanceType));
                                 }
