@@ -368,8 +368,8 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 	private Dictionary<string, List<WorkTypeMetadata>> CreateMetadataMapFromArgument()
 	{
 		// Argument-based work types are those derived from WorkBase but not from Work. Keyed and
-		// abstract registrations are skipped, and unlike the work-type map, duplicate
-		// registrations are not removed here.
+		// abstract registrations are skipped, and as in the work-type map, duplicate
+		// registrations are removed here.
 		return serviceDescriptors.Where((ServiceDescriptor t) => !t.IsKeyedService && t.ImplementationType != null && t.ImplementationType.IsAssignableTo(typeof(WorkBase)) && !t.ImplementationType.IsAssignableTo(typeof(Work)) && !t.ImplementationType.IsAbstract && !t.ImplementationType.IsGenericTypeDefinition)
 			.Select((ServiceDescriptor t) =>
 			{
@@ -393,6 +393,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 				throw new InvalidOperationException($"No type within the hierarchy of '{t.ImplementationType.FullName}' can be found that has a {nameof(WorkQueueArgTypeAttribute)} on a generic type parameter.  This is required for the work system to know what work to queue given an argument type.  If your work has no argument, you need to inherit from {nameof(Work)}.");
 			})
 			.Where(t => t != null)
+			.Distinct()
 			.GroupBy(t => t.argType)
 			.ToDictionary(t => t.Key.FullName ?? t.Key.Name, t => t.Select(r => new WorkTypeMetadata(r.ImplementationType, t.Key, requiresArgument: true, GetExecuteMethod(r.ImplementationType), GetOverriddenMethod(r.ImplementationType, "Initialize"), hostEnvironment.EnvironmentName)).ToList());
 	}
