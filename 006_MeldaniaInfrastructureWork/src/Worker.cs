@@ -230,9 +230,8 @@ namespace Meldania.Infrastructure.Work
                 switch (Context.Configuration.RunningValues.StartConfiguration.ExecutionStartPolicy)
                 {
                     case ExecutionStartPolicy.DoNotStart:
-                        // DoNotStart throws after the task was already created and queued, so the
-                        // work still runs.
-                        throw new InvalidOperationException();
+                        // DoNotStart only kept the queued worker from starting; a later Start
+                        // runs it and returns at once, as FireAndForget does.
                     case ExecutionStartPolicy.FireAndForget:
                         return WorkActionResult.Valid(Id, WorkAction.Start);
                     default:
@@ -578,6 +577,7 @@ namespace Meldania.Infrastructure.Work
             catch (OperationCanceledException) when(pauseCancellation.IsCancellationRequested)
             {
                 RaiseStatusEvent(WorkObjectEvent.Paused);
+                SetIfExecutionStartPolicy(ExecutionStartPolicy.AfterCompletionFailureOrCancel);
                 return;
             }
             catch (OperationCanceledException) when (userAndSystemCancellation.IsCancellationRequested)

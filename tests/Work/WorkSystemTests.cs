@@ -76,6 +76,12 @@ public class WorkSystemTests(WorkHost host) : IClassFixture<WorkHost>
             await own.System.ExecuteGlobalAction(WorkAction.Purge);
             Assert.Null(await own.Details(first));
             Assert.Null(await own.Details(second));
+
+            // A queue that waits for the end of the work returns when its worker is paused.
+            var queued = own.System.QueueWorkById(workId, userConfiguration: new WorkConfigOptions(new WorkConfigStartOptions(ExecutionStartPolicy: ExecutionStartPolicy.AfterCompletionFailureOrCancel)));
+            for (var i = 0; i < 250 && !(await own.System.ExecuteWorkAction(workId, WorkAction.Pause)).WithValueUnwrap().Any(t => t.Validity == WorkActionValidity.Valid); i++)
+                await Task.Delay(20);
+            Assert.Same(queued, await Task.WhenAny(queued, Task.Delay(TimeSpan.FromSeconds(5))));
         }
         finally
         {
@@ -151,6 +157,9 @@ public class WorkSystemTests(WorkHost host) : IClassFixture<WorkHost>
         Assert.False(reconfigured.IsConfigurationOriginal);
         await System.ResetWorkerConfiguration(workerId);
         Assert.True((await host.Details(workerId)).IsConfigurationOriginal);
+        // A worker queued not to start runs once it is started.
+        Assert.Equal(WorkActionValidity.Valid, (await System.ExecuteWorkerAction(workerId, WorkAction.Start)).MaybeValue.Validity);
+        await host.Until(workerId, t => t.IterationTimeline.Count == 1);
         await System.ExecuteWorkerAction(workerId, WorkAction.Cancel);
 
         // Work reconfigures itself while it runs: recurrence off ends it after one run.
