@@ -14,7 +14,7 @@ public class ValueResult<T> : ResultBase, IValueResult<T>, IMaybeResult<T>
     /// </summary>
     protected ValueResult(IValueResult<T> copyFrom) : base(new MessageCollection(copyFrom.Messages))
     {
-        if (copyFrom.HasNoError)
+        if (copyFrom.HasNoError && copyFrom.HasValue)
         {
             MaybeValue = copyFrom.Value;
         }
