@@ -110,8 +110,12 @@ public class EmailClaimSubmissionDetail : BasePulsePage
                 ), CancellationToken.None))
             .GetContentOrThrow();
 
-        // The returned elements overwrite the matching fields by type. Any type not returned keeps
-        // whatever value the field already held.
+        // The fields are reset to unreviewed placeholders, then the returned elements overwrite the
+        // matching fields by type. Any type not returned stays an unreviewed placeholder.
+        dataElementForCustomerInfo = new(ClaimSubmissionDataElementType.Customer, null, DateTimeOffset.Now, null);
+        dataElementForPolicyAndPetInfo = new(ClaimSubmissionDataElementType.PetAndPolicy, null, DateTimeOffset.Now, null);
+        dataElementForHospitalInfo = new(ClaimSubmissionDataElementType.Hospital, null, DateTimeOffset.Now, null);
+        dataElementForInvoiceInfo = new(ClaimSubmissionDataElementType.Invoice, null, DateTimeOffset.Now, null);
         foreach (var dataElement in mailMessageClaimSubmissionDetail.DataElements)
         {
             switch (dataElement.Type)
