@@ -96,13 +96,17 @@ public class EmailListItemContent : ComponentBase
     /// </summary>
     protected override void OnParametersSet()
     {
-        // The list is rebuilt only when ids exist, so a reused instance whose new Value has none
-        // keeps the previous email's icons.
+        // The list is rebuilt only when ids exist, and cleared otherwise, so a reused instance
+        // never shows the previous email's icons.
         if (Value.CategoryIds.Any())
         {
             categories = Labels
                 .Where(l => Value.CategoryIds.Contains(l.Id))
                 .ToList();
+        }
+        else
+        {
+            categories = new List<Label>();
         }
 
         if (Value.LabelIds.Any())
@@ -110,6 +114,10 @@ public class EmailListItemContent : ComponentBase
             labels = Labels
                 .Where(l => Value.LabelIds.Contains(l.Id))
                 .ToList();
+        }
+        else
+        {
+            labels = new List<Label>();
         }
 
     }
