@@ -99,7 +99,7 @@ public class CallCenterPageTests(WebApplicationFactory<Program> backEnd) : Pulse
         app = RenderApp("call-center/email-classification/6");
         Do(() => Assert.Contains("New claim for Luna - invoice attached", app.Find("h5.font-18").TextContent));
         Assert.Contains("With Invoice", app.Find(".labels-list").TextContent);
-        Assert.Contains("data:image/png;base64,", app.Find(".page-aside-right img").GetAttribute("src"));
+        Assert.Contains("src=\"data:image/png;base64,", app.Find(".page-aside-right iframe[sandbox='']").GetAttribute("srcdoc"));
         Assert.Equal("invoice-1006.png", app.Find("a[download]").GetAttribute("download"));
 
         Navigation.NavigateTo("call-center/email-classification/38");

@@ -81,8 +81,16 @@ public class MailMessageViewer : ComponentBase
         }
         else if (MailMessage.BodyContentType == "Html")
         {
-            builder.OpenElement(20, "div");
-            builder.AddContent(21, GetBodyContent());
+            builder.OpenElement(20, "iframe");
+            builder.AddMultipleAttributes(21, new Dictionary<string, object>
+            {
+                // An empty sandbox runs no script the sender wrote; the frame takes the card's
+                // width and part of the screen's height, and scrolls a longer message.
+                ["sandbox"] = "",
+                ["class"] = "w-100 border-0",
+                ["style"] = "height: 60vh",
+                ["srcdoc"] = GetBodyContent().Value
+            });
             builder.CloseElement();
         }
         else
