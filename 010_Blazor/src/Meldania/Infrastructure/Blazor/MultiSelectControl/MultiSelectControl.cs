@@ -83,7 +83,7 @@ public class RecordsCollection<T> : ReadOnlyCollection<T>
 /// Multi-select list driven by select2 through JS interop. SelectedValues is changed in place by JS
 /// callbacks and then sent out via SelectedValuesChanged.
 /// </summary>
-public class MultiSelect : ComponentBase
+public class MultiSelect : ComponentBase, IDisposable
 {
     [Inject] private IDebugService debugService { get; set; }
 
@@ -104,6 +104,8 @@ public class MultiSelect : ComponentBase
     private ElementReference selectElement;
 
     private int counter = 0;
+
+    private DotNetObjectReference<MultiSelect>? dotnetObj;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -209,7 +211,7 @@ public class MultiSelect : ComponentBase
             debugService.Log<MultiSelect>("", Id);
             // Passes this component to JS so select2 events can call HandleSelect and
             // HandleUnselect.
-            var dotnetObj = DotNetObjectReference.Create(this);
+            dotnetObj = DotNetObjectReference.Create(this);
             await JSRuntime.InvokeVoidAsync("addSelect2EventListeners", Id, dotnetObj);
         }
         catch (Exception e)
@@ -278,5 +280,10 @@ public class MultiSelect : ComponentBase
             debugService.Log<MultiSelect>(e.Message, Id);
             throw;
         }
+    }
+
+    public void Dispose()
+    {
+        dotnetObj?.Dispose();
     }
 }
