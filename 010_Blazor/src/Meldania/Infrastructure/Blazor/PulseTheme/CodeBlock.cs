@@ -30,6 +30,10 @@ public partial class CodeBlock
         {
             Code = FormatJson(Code);
         }
+    }
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
         if (!string.IsNullOrWhiteSpace(Code))
         {
             // Highlighting failures are written to the console and do not stop rendering.
