@@ -176,7 +176,7 @@ public class ConfigureWorkButtons : ComponentBase
 
         // Problem details are kept in a field shared by both modals, so the summary in whichever
         // modal is open shows them on the next render. A successful response leaves it null.
-        problemDetails = reconfigureResponse.Error.TryGetProblemDetailsAsync();
+        problemDetails = reconfigureResponse.Error.TryGetProblemDetails();
         if (problemDetails != null)
         {
             await ToastService.ShowError("Error", $"{WorkTypeInfo.Name} worker reconfiguration failed");
@@ -201,7 +201,7 @@ public class ConfigureWorkButtons : ComponentBase
         else
             resetResponse = await WorkTypeApi.ResetConfiguration(WorkTypeInfo.WorkId);
 
-        problemDetails = resetResponse.Error.TryGetProblemDetailsAsync();
+        problemDetails = resetResponse.Error.TryGetProblemDetails();
         if (problemDetails != null)
         {
             await ToastService.ShowError("Error", $"{WorkTypeInfo.Name} configuration reset failed");

@@ -217,7 +217,7 @@ public partial class QueueNewWorkButton : ComponentBase, IDisposable
 
             // A non-null result is shown by ProblemDetailsSummary, and the modal stays open so the
             // user can correct the entries and retry.
-            queueWorkProblemDetails = response.Error.TryGetProblemDetailsAsync();
+            queueWorkProblemDetails = response.Error.TryGetProblemDetails();
             if (queueWorkProblemDetails is null)
             {
                 var workActionResult = response.GetContentOrThrow();

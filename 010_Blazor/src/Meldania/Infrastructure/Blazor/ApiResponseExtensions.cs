@@ -44,10 +44,9 @@ namespace Meldania.Infrastructure.Blazor
         }
 
         /// <summary>
-        /// Returns null when the exception carries no body or the body is not valid JSON; despite
-        /// the name it runs synchronously.
+        /// Returns null when the exception carries no body or the body is not valid JSON.
         /// </summary>
-        public static ProblemDetails? TryGetProblemDetailsAsync(
+        public static ProblemDetails? TryGetProblemDetails(
             this ApiExceptionBase ex)
         {
             // Only an ApiException (a reply was received) carries a body; a request failure has none.
@@ -74,7 +73,7 @@ namespace Meldania.Infrastructure.Blazor
         public static string[] TryGetValidationErrors(
             this ApiExceptionBase ex)
         {
-            var problem = ex.TryGetProblemDetailsAsync();
+            var problem = ex.TryGetProblemDetails();
 
             if (problem?.Extensions == null)
                 return [];
