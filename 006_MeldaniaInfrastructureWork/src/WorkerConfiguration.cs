@@ -25,8 +25,7 @@ public class WorkerConfiguration
 	{
 		// Edits start from the current running values, not the defaults; passing false is kept as
 		// the code has it.
-		var configurator2 = configurator(new RuntimeConfigurator(new WorkConfigurator(RunningValues, false)));
-		return configurator2.WithValueDiscard(config =>
+		return configurator(new RuntimeConfigurator(new WorkConfigurator(RunningValues, false))).WithValueDiscard(config =>
 		{
 			// RunningValues changes only when the configurator result carries a value; a failed
 			// result leaves it untouched.
