@@ -95,7 +95,6 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 		{
 			return Result.FailValue<WorkTypeMetadata>(ErrorCodesWork.Validation.InvalidWorkOrArgumentTypeSupplied, workOrArgumentType.FullName);
 		}
-		IValueResult<WorkTypeMetadata> result;
 		// More than one work type accepting the same argument is a configuration error and throws,
 		// whereas no match is an ordinary failed result.
 		if (value.Count > 1)
@@ -103,9 +102,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 			string message = "Multiple types accept this argument type.  This is not supported.  Type that accept " + workOrArgumentType.FullName + " as an argument:  " + string.Join(", ", value.Select((WorkTypeMetadata t) => t.WorkType.FullName));
 			throw new InvalidOperationException(message);
 		}
-		result = value.Single().ToValueResult();
-		IValueResult<WorkTypeMetadata> result2 = result;
-		return result2;
+		return value.Single().ToValueResult();
 	}
 
 	/// <summary>
@@ -161,8 +158,7 @@ public class WorkTypeMetadataService : IWorkTypeMetadataService, ISingletonServi
 		IValueResult<WorkTypeMetadata> result;
 		if (metadataToIdIndex.TryGetValue(workId, out var value))
 		{
-			IValueResult<WorkTypeMetadata> result2 = Result.OkValue<WorkTypeMetadata>(value);
-			result = result2;
+			result = Result.OkValue<WorkTypeMetadata>(value);
 		}
 		else
 		{

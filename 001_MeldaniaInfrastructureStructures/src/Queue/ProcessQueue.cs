@@ -163,14 +163,12 @@ public class ProcessQueue<T> : IQueue<T>
     /// <inheritdoc/>
     public void Enqueue(T item, CancellationToken cancellationToken)
     {
-        T newItem = item;
-
-        OnItemArriving<T> args = new OnItemArriving<T>(newItem);
+        OnItemArriving<T> args = new OnItemArriving<T>(item);
         // Handlers run on the caller's thread, synchronously, before the item is added.
         OnItemArriving?.Invoke(this, args);
 
         if (!args.Cancel)
-            queue.Add(newItem, cancellationToken);
+            queue.Add(item, cancellationToken);
     }
 
     /// <inheritdoc/>

@@ -16,8 +16,6 @@ namespace Meldania.Pulse.Blazor.Pages.Approvals;
 public partial class RequestDetail : BasePulsePage
 {
     [Inject]
-    IRequestApi EmailProcessingApi { get; set; } = default!;
-    [Inject]
     ILocalStorage LocalStorage { get; set; } = default!;
     [Inject]
     private IJSRuntime JsRuntime { get; set; } = default!;
@@ -106,7 +104,7 @@ public partial class RequestDetail : BasePulsePage
     async Task LoadData(bool addDelay = false)
     {
         isBusy = true;
-        request = (await EmailProcessingApi.GetRequest(Id, CancellationToken.None)).GetContentOrThrow();
+        request = (await RequestApi.GetRequest(Id, CancellationToken.None)).GetContentOrThrow();
 
         // Compares by email against the locally stored profile, which decides whether the page
         // offers Approve/Deny or Cancel.

@@ -19,7 +19,7 @@ public partial class RequestHistory : BasePulsePage
 {
     private bool isBusy;
 
-    [Inject] private IRequestApi EmailProcessingApi { get; set; } = default!;
+    [Inject] private IRequestApi RequestApi { get; set; } = default!;
 
     [Parameter]
     [SupplyParameterFromQuery]
@@ -162,8 +162,7 @@ public partial class RequestHistory : BasePulsePage
         // statuses.
         if (Enum.TryParse(ApprovalStatus, out ApprovalStatus requestType))
             intStatus = requestType;
-        var requestApi = EmailProcessingApi;
-        var response = await requestApi.GetRequests(new GetApprovalRequestsRequest(StartDate, EndDate, StartIndex,
+        var response = await RequestApi.GetRequests(new GetApprovalRequestsRequest(StartDate, EndDate, StartIndex,
             PageSize, intStatus), CancellationToken.None);
         // Throws on a failed response, leaving isBusy set.
         dataPage = response.GetContentOrThrow();
