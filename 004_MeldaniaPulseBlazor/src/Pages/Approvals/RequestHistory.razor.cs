@@ -157,13 +157,13 @@ public partial class RequestHistory : BasePulsePage
         isBusy = true;
         StateHasChanged();
 
-        ApprovalStatus? intStatus = null;
+        ApprovalStatus? statusFilter = null;
         // An absent or unrecognized status string leaves the filter null, which requests all
         // statuses.
-        if (Enum.TryParse(ApprovalStatus, out ApprovalStatus requestType))
-            intStatus = requestType;
+        if (Enum.TryParse(ApprovalStatus, out ApprovalStatus parsed))
+            statusFilter = parsed;
         var response = await RequestApi.GetRequests(new GetApprovalRequestsRequest(StartDate, EndDate, StartIndex,
-            PageSize, intStatus), CancellationToken.None);
+            PageSize, statusFilter), CancellationToken.None);
         // Throws on a failed response, leaving isBusy set.
         dataPage = response.GetContentOrThrow();
 
