@@ -346,7 +346,7 @@ internal class WorkOrchestrator
                                 // If a matching instance is already active, the result is an OK
                                 // value carrying an Invalid action result, not a failure.
                                 if (configuration.RunningValues.StartConfiguration.SingleInstancePerType
-                                    ? managersByWorkerId.Values.Any(t => t.WorkId == manager.WorkId && t.IsActiveByArgs(null))
+                                    ? managersByWorkerId.Values.Distinct().Any(t => t.WorkId == manager.WorkId && t.IsActiveByArgs(null))
                                     : manager.IsActiveByArgs(args))
                                 {
                                     return Result.OkValue(WorkActionResult.Invalid(workTypeMetadata.WorkId, WorkAction.Start, ErrorCodesWork.Info.SingleInstanceCurrentlyActive, singleInstanceType));
