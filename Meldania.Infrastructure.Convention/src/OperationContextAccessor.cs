@@ -14,7 +14,8 @@ namespace Meldania.Infrastructure.Convention
 
         public static void Disable()
         {
-            Result.Initialize();
+            Result.Disable();
+            operationContext.Value = null;
         }
 
         public static void Initialize(Guid operationId, OperationMode operationMode, OperationSource operationSource, RequestContext? requestContext = null)

@@ -13,6 +13,12 @@ public static class Result
         operationManager.Value.Initialize( );
     }
 
+    internal static void Disable( )
+    {
+        // A manager without loss checks, as one created lazily, replaces any initialized one.
+        operationManager.Value = new OperationManager( false );
+    }
+
     internal static void Complete( )
     {
         // Completes whatever manager the current flow sees. If Initialize was never called, a

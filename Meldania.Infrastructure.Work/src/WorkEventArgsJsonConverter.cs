@@ -67,8 +67,8 @@ internal class WorkEventArgsJsonConverter : JsonConverterFactory
 				throw new JsonException("Unknown generic derived type of WorkEventArgsBase: " + typeDiscriminator);
 			}
 
-			// Only event, context and iterationResult are read here; object and eventDate are not
-			// restored on this path.
+			// Object and eventDate come from the sender, as the JSON constructor takes them.
+			var @object = JsonSerializer.Deserialize<WorkObject>(rootElement.GetProperty("object").GetRawText(), options);
 			var eventz = JsonSerializer.Deserialize<WorkObjectEvent>(rootElement.GetProperty("event").GetRawText(), options);
 			var context = JsonSerializer.Deserialize<WorkEventContext>(rootElement.GetProperty("context").GetRawText(), options) ?? throw new JsonException("Context is required");
 
@@ -79,7 +79,8 @@ internal class WorkEventArgsJsonConverter : JsonConverterFactory
 				value = JsonSerializer.Deserialize<TRes>(resultProperty.GetRawText(), options);
 			}
 
-			return new WorkIterationResultEventArgs<TRes>(eventz, context, value);
+			var eventDate = JsonSerializer.Deserialize<DateTimeOffset>(rootElement.GetProperty("eventDate").GetRawText(), options);
+			return new WorkIterationResultEventArgs<TRes>(@object, eventz, context, eventDate, value);
 		}
 
 		public override void Write(Utf8JsonWriter writer, WorkEventArgsBase value, JsonSerializerOptions options)

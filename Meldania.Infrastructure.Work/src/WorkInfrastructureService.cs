@@ -68,10 +68,9 @@ public class WorkInfrastructureService : IWorkInfrastructureService, ISingletonS
         }
         finally
         {
-            // The semaphore is disposed after every call and created again on the next one.
+            // The semaphore lives as long as the service, so callers still waiting on it are let
+            // in one by one; Dispose disposes it.
             semaphoreSlim?.Release();
-            semaphoreSlim?.Dispose();
-            semaphoreSlim = null;
         }
     }
 

@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using AngleSharp.Dom;
 using Bunit;
@@ -9,6 +10,7 @@ using Meldania.Tests.App;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Http;
 using Microsoft.JSInterop;
 
 namespace Meldania.Tests.Admin;
@@ -164,6 +166,35 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
         Click(app, "button[title='Cancel']");
         Click(app, "button[title='Purge']");
         app.WaitForAssertion(() => Assert.Contains("WORKER NOT FOUND", app.Markup), Wait);
+    }
+
+    /// <summary>
+    /// Answers the work-type calls as a back end that is down, and passes the others on.
+    /// </summary>
+    private sealed class WorkTypesDown(Action counted) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            if (!request.RequestUri!.AbsolutePath.Contains("/api/v1/worktype"))
+                return base.SendAsync(request, cancellationToken);
+            counted();
+            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.ServiceUnavailable) { RequestMessage = request });
+        }
+    }
+
+    [Fact]
+    public async Task J8_a_refresh_that_fails_is_shown_on_the_page()
+    {
+        var calls = 0;
+        Services.ConfigureAll<HttpClientFactoryOptions>(options => options.HttpMessageHandlerBuilderActions.Add(handler =>
+            handler.PrimaryHandler = new WorkTypesDown(() => Interlocked.Increment(ref calls)) { InnerHandler = handler.PrimaryHandler }));
+
+        var app = RenderApp($"admin/worker-detail/{Guid.NewGuid()}");
+
+        // The first load and the refresh timer's first tick both fail.
+        app.WaitForAssertion(() => Assert.Equal(2, calls), Wait);
+        await Task.Delay(500);
+        Assert.Contains("503", app.Find(".card.bg-danger .card-title").TextContent);
     }
 
     [Fact]

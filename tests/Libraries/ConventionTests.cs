@@ -55,12 +55,18 @@ public class ConventionTests
     }
 
     [Fact]
-    public void Complete_throws_when_a_result_is_lost()
+    public void Complete_throws_when_a_result_is_lost_unless_tracking_is_disabled()
     {
         Begin();
         Result.Fail("TCV02", "a");
         Result.Ok();
         Assert.Throws<InvalidOperationException>(OperationContextAccessor.Complete);
+
+        Begin();
+        OperationContextAccessor.Disable();
+        Result.Fail("TCV02", "a");
+        Result.Ok();
+        OperationContextAccessor.Complete();
     }
 
     [Fact]

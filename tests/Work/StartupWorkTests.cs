@@ -1,4 +1,7 @@
 using Meldania.Infrastructure.Convention;
+using Meldania.Infrastructure.SqlServer;
+using Meldania.Infrastructure.Work;
+using Meldania.Infrastructure.Work.Configuration;
 
 namespace Meldania.Tests.WorkSystem;
 
@@ -30,5 +33,35 @@ public class StartupWorkTests
         {
             await host.DisposeAsync();
         }
+    }
+
+    /// <summary>
+    /// A database that answers once the gate opens, and then as one that cannot be reached.
+    /// </summary>
+    private sealed class GatedDatabase(Task gate) : ISqlManagementService
+    {
+        public async Task<IValueResult<SqlDatabase>> GetDatabase(string connectionStringName, IEnumerable<SqlTableName> tables)
+        {
+            await gate;
+            TestCodes.Register();
+            return Result.FailValue<SqlDatabase>(TestCodes.Failure);
+        }
+    }
+
+    [Fact]
+    public async Task Every_caller_waiting_on_the_instance_table_gets_through()
+    {
+        var gate = new TaskCompletionSource();
+        using var service = new WorkInfrastructureService(new WorkSystemOptions { EnableWorkSystemDatabase = true, WorkSystemConnectionStringName = "Work" }, new GatedDatabase(gate.Task), null!);
+        var callers = Enumerable.Range(0, 3).Select(_ => Task.Run(() =>
+        {
+            WorkHost.Begin();
+            return service.InitializeInfrastructure(CancellationToken.None);
+        })).ToList();
+        await Task.Delay(200);
+        gate.SetResult();
+
+        var results = await Task.WhenAll(callers).WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.All(results, t => Assert.Contains(TestCodes.Failure, t.ErrorCodes));
     }
 }

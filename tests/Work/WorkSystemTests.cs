@@ -136,6 +136,9 @@ public class WorkSystemTests(WorkHost host) : IClassFixture<WorkHost>
         Assert.Equal(TestCodes.Failure, copy.FailureInfo!.ResultMessages[0].UniqueCode);
         Assert.Equal(details.EventLog.Select(t => t.Event), copy.EventLog.Select(t => t.Event));
         Assert.IsType<WorkEventCircuitBreakContext>(copy.EventLog.Single(t => t.Event == WorkObjectEvent.CircuitBreakerTripped).Context);
+        var echo = (await System.ExecuteWorkByArgument(new EchoArgs("dated"))).WithValueUnwrap();
+        var echoCopy = JsonSerializer.Deserialize<WorkerDetails>(JsonSerializer.Serialize(echo, settings), settings)!;
+        Assert.Equal(echo.EventLog.Select(t => (t.Object, t.EventDate)), echoCopy.EventLog.Select(t => (t.Object, t.EventDate)));
     }
 
     [Fact] // J30

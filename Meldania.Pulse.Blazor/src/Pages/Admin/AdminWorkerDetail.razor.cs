@@ -48,12 +48,20 @@ public partial class AdminWorkerDetail : BasePulsePage, IDisposable
         await base.OnInitializedAsync();
     }
     /// <summary>
-    /// async void: an exception thrown by Refresh here, such as a failed call, is not observed
-    /// by any awaiting caller.
+    /// async void: no caller awaits it, so an exception thrown by Refresh here, such as a failed
+    /// call, is handed to the component and shown by the layout's ErrorBoundary.
     /// </summary>
     private async void TimerCallback()
     {
-        await Refresh();
+        try
+        {
+            await Refresh();
+        }
+        catch (Exception e)
+        {
+            // A tick still running when the page is disposed has no page left to show it on.
+            await InvokeAsync(() => timer is null ? Task.CompletedTask : DispatchExceptionAsync(e));
+        }
     }
     async Task Refresh()
     {
@@ -79,6 +87,7 @@ public partial class AdminWorkerDetail : BasePulsePage, IDisposable
     public void Dispose()
     {
         timer?.Dispose();
+        timer = null;
         GC.SuppressFinalize(this);
     }
 
