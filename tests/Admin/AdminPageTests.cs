@@ -169,29 +169,37 @@ public class AdminPageTests(WebApplicationFactory<Program> backEnd) : PulseAppTe
     }
 
     /// <summary>
-    /// Answers the work-type calls as a back end that is down, and passes the others on.
+    /// Answers the work-type calls as a back end that is down, once the test lets them, and passes
+    /// the others on.
     /// </summary>
-    private sealed class WorkTypesDown(Action counted) : DelegatingHandler
+    private sealed class WorkTypesDown(Func<Task> called) : DelegatingHandler
     {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             if (!request.RequestUri!.AbsolutePath.Contains("/api/v1/worktype"))
-                return base.SendAsync(request, cancellationToken);
-            counted();
-            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.ServiceUnavailable) { RequestMessage = request });
+                return await base.SendAsync(request, cancellationToken);
+            await called();
+            return new HttpResponseMessage(HttpStatusCode.ServiceUnavailable) { RequestMessage = request };
         }
     }
 
     [Fact]
     public async Task J8_a_refresh_that_fails_is_shown_on_the_page()
     {
+        // The first load and the refresh timer's first tick both fail, and neither fails before the
+        // other has called, so the page is still there when the tick goes out.
         var calls = 0;
+        var bothCalled = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         Services.ConfigureAll<HttpClientFactoryOptions>(options => options.HttpMessageHandlerBuilderActions.Add(handler =>
-            handler.PrimaryHandler = new WorkTypesDown(() => Interlocked.Increment(ref calls)) { InnerHandler = handler.PrimaryHandler }));
+            handler.PrimaryHandler = new WorkTypesDown(() =>
+            {
+                if (Interlocked.Increment(ref calls) == 2)
+                    bothCalled.SetResult();
+                return bothCalled.Task;
+            }) { InnerHandler = handler.PrimaryHandler }));
 
         var app = RenderApp($"admin/worker-detail/{Guid.NewGuid()}");
 
-        // The first load and the refresh timer's first tick both fail.
         app.WaitForAssertion(() => Assert.Equal(2, calls), Wait);
         await Task.Delay(500);
         Assert.Contains("503", app.Find(".card.bg-danger .card-title").TextContent);
